@@ -1,0 +1,6 @@
+namespace ControlCenterSpace
+{
+     public partial class App : System.Windows.Application
+    {
+    }
+}
