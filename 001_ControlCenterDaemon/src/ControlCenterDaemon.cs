@@ -7,6 +7,8 @@ using System.Windows.Forms;
 using System.IO;
 using System.Management;
 using Microsoft.Win32;
+using ControlCenterSpace;
+using ControlCenterSpace.BIOS;
 
 namespace ControlCenterDaemon
 {
