@@ -41,7 +41,7 @@ namespace ControlCenterDaemon
         private NotifyIcon m_tray;
         private ContextMenu m_menu;
 
-        NVGPU NV;
+        NVGPU NV = new NVGPU();
         bool IsSupportDDS;                  //if is supported DDS mode
         bool IsSupportHSR;                  //if is supported HSR mode
         /// <summary>
@@ -926,7 +926,7 @@ namespace ControlCenterDaemon
             {
                 // WQL string literals need every backslash doubled, so the key path is escaped. A
                 // quote in the key name would end the literal early.
-                ManagementEventWatcher watcher_registry = new ManagementEventWatcher(
+                watcher_registry = new ManagementEventWatcher(
                 new WqlEventQuery("SELECT * FROM RegistryKeyChangeEvent WHERE Hive = 'HKEY_LOCAL_MACHINE' " +
                                               "AND KeyPath ='" + String.Format(@"{0}'", GMRegisty.KeyName).Replace(@"\", @"\\")));
                 watcher_registry.EventArrived += new EventArrivedEventHandler(HandleEvent);

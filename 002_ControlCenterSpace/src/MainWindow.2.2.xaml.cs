@@ -379,7 +379,7 @@ namespace ControlCenterSpace
 
             ReleaseCapture();
 
-            SendMessage(new System.Windows.Interop.WindowInteropHelper(this).Handle, WM_NCLBUTTONDOWN, HTCAPTION, 0);
+            SendMessage(new System.Windows.Interop.WindowInteropHelper(this).Handle, WM_NCLBUTTONDOWN, HT_CAPTION, 0);
             MyDebug.show("move_window--");
         }
         private void header2_Click(object sender, RoutedEventArgs e)

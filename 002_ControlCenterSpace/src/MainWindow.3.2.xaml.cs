@@ -6,10 +6,8 @@ using System.Windows.Shapes;
 using System.Management;
 using System.Windows.Threading;     // for DispatcherTimer
 using ControlCenterSpace;
-using readDll4;
 using System.Threading;
 using System.ServiceProcess;
-using GMDllWrapper;
 using System.Windows.Forms;
 using System.IO;
 using ControlCenterSpace.BIOS;
@@ -149,16 +147,16 @@ namespace ControlCenterSpace {
                     TmpData32 = ParsingRegStrToLEDData( DataStr, (byte) zone );
                     MyDebug.show( string.Format( "Data32 = {0:X}", TmpData32 ) );
                     if ( zone == 1 ) {
-                        WMISetLED( 8, TmpData32 );
+                        WMISetLED( 8, TmpData32, false );
                     }
                     else if ( zone == 2 ) {
-                        WMISetLED( 7, TmpData32 );
+                        WMISetLED( 7, TmpData32, false );
                     }
                     else {
                         // Only fields 3 to 5 get the stored brightness ORed in. Fields 1 and 2 are
                         // sent as stored.
                         TmpData32 = TmpData32 | TmpLEDAlpha;
-                        WMISetLED( zone, TmpData32 );
+                        WMISetLED( zone, TmpData32, false );
                     }
                 }
                 GMRegisty.SetRegistry( (byte) GMRegisty.REG_MAIN.LED_WIZARD, 1 );
@@ -183,13 +181,13 @@ namespace ControlCenterSpace {
 
                     MyDebug.show( string.Format( "Data32 = {0:X}", TmpData32 ) );
                     if ( zone == 1 ) {
-                        WMISetLED( 8, TmpData32 );
+                        WMISetLED( 8, TmpData32, false );
                     }
                     else if ( zone == 2 ) {
-                        WMISetLED( 7, TmpData32 );
+                        WMISetLED( 7, TmpData32, false );
                     }
                     else {
-                        WMISetLED( zone, TmpData32 );
+                        WMISetLED( zone, TmpData32, false );
                     }
                 }
                 LockLEDCotrol = true;

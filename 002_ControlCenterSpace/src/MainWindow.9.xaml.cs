@@ -12,11 +12,9 @@ using ControlCenterSpace.BIOS;
 using System.ServiceProcess;
 using System.Collections.Generic;
 using System.Management;
-using Intel.IntelOverclockingSDK;
 using System.Windows.Interop;
 using System.Windows.Forms;
 using Button = System.Windows.Controls.Button;
-using PRC_Source;
 
 namespace ControlCenterSpace
 {
@@ -26,13 +24,13 @@ namespace ControlCenterSpace
     public partial class MainWindow : Window
     { 
         [DllImport("user32.dll", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
-        private static extern nint SendMessage(nint hWnd, uint Msg, nint wParam, nint lParam);
+        private static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll", EntryPoint = "PostMessage", CharSet = CharSet.Auto)]
-        private static extern nint PostMessage(nint hWnd, uint Msg, nint wParam, nint lParam);
+        private static extern IntPtr PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll", EntryPoint = "PostMessage", CharSet = CharSet.Auto)]
-        private static extern nint PostMessage(uint hWnd, uint Msg, uint wParam, uint lParam);
+        private static extern IntPtr PostMessage(uint hWnd, uint Msg, uint wParam, uint lParam);
 
         [DllImport("user32.dll", EntryPoint = "ReleaseCapture")]
         public static extern bool ReleaseCapture();
@@ -98,6 +96,13 @@ namespace ControlCenterSpace
         /// </summary>
         public const int WM_NCLBUTTONDOWN = 0xA1;
         public const int HT_CAPTION = 0x2;
+
+        private const int WM_POWERBROADCAST = 0x218;
+        private const int PBT_POWERSETTINGCHANGE = 0x8013;
+        private const int PBT_APMPOWERSTATUSCHANGE = 0xA;
+        private const int PBT_APMRESUMEAUTOMATIC = 0x12;
+        private const int PBT_APMSUSPEND = 0x4;
+        private const int PBT_APMRESUMESUSPEND = 0x7;
 
         private uint DataArg3;
         private uint Data32;

@@ -4,7 +4,7 @@ namespace ControlCenterSpace {
     /// <summary>
     /// MainWindow
     /// </summary>
-    public partial class MainWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector {
+    public partial class MainWindow : System.Windows.Window {
 
         #region Language
 
@@ -497,27 +497,27 @@ namespace ControlCenterSpace {
                 MyDebug.show(string.Format("HWND_BROADCAST2 {0:X4}", m_special_func.SERVICE_CODE));
                 int slider_ctrl = wParam.ToInt32();
                 MyDebug.show(string.Format("My service {0:X4}", slider_ctrl));
-                if (slider_ctrl == m_special_func.FUNC_SET_TOP) {
+                if (slider_ctrl == BIOS.MySpecialFunc.FUNC_SET_TOP) {
                     MyDebug.show("FUNC_SET_TOP");
                     Visibility = System.Windows.Visibility.Visible;
                     WindowState = System.Windows.WindowState.Normal;
-                } else if (slider_ctrl == m_special_func.FUNC_CLOSE_Window) {
+                } else if (slider_ctrl == BIOS.MySpecialFunc.FUNC_CLOSE_Window) {
                     MyDebug.show("FUNC_CLOSE_WINDOW");
                     tray_exit_flag = true;
                     Close();
-                } else if (slider_ctrl == m_special_func.FUNC_BACKLIGHT0 ||
-                    slider_ctrl == m_special_func.FUNC_BACKLIGHT1 ||
-                    slider_ctrl == m_special_func.FUNC_BACKLIGHT2) {
+                } else if (slider_ctrl == BIOS.MySpecialFunc.FUNC_BACKLIGHT0 ||
+                    slider_ctrl == BIOS.MySpecialFunc.FUNC_BACKLIGHT1 ||
+                    slider_ctrl == BIOS.MySpecialFunc.FUNC_BACKLIGHT2) {
                     switch ((uint)slider_ctrl) {
-                        case m_special_func.FUNC_BACKLIGHT0:
+                        case BIOS.MySpecialFunc.FUNC_BACKLIGHT0:
                             MyDebug.show("FUNC_BACKLIGHT0");
                             m_slider1_ready = 0;
                             break;
-                        case m_special_func.FUNC_BACKLIGHT1:
+                        case BIOS.MySpecialFunc.FUNC_BACKLIGHT1:
                             MyDebug.show("FUNC_BACKLIGHT1");
                             m_slider1_ready = 1;
                             break;
-                        case m_special_func.FUNC_BACKLIGHT2:
+                        case BIOS.MySpecialFunc.FUNC_BACKLIGHT2:
                             MyDebug.show("FUNC_BACKLIGHT2");
                             m_slider1_ready = 2;
                             break;
@@ -525,13 +525,13 @@ namespace ControlCenterSpace {
                     my_brightness.Value = m_slider1_ready;
                     SetAlphaChangeData((int)my_brightness.Value);
                     MyDebug.show("slider1 changed. 982");
-                } else if (slider_ctrl == m_special_func.FUNC_NVIDIA_MODE) {
+                } else if (slider_ctrl == BIOS.MySpecialFunc.FUNC_NVIDIA_MODE) {
                     SetHybridModeUI();
-                } else if (slider_ctrl == m_special_func.FUNC_TYPE_C_ADAPTER) {
+                } else if (slider_ctrl == BIOS.MySpecialFunc.FUNC_TYPE_C_ADAPTER) {
                     ShowCPUSwtichMessage(MessageType.Adapter_warning);
-                } else if (slider_ctrl == m_special_func.FUNC_HOTKEY_OFFICE_MODE ||
-                        slider_ctrl == m_special_func.FUNC_HOTKEY_GAMING_MODE ||
-                        slider_ctrl == m_special_func.FUNC_HOTKEY_HIGHPERFORMANCE_MODE) {
+                } else if (slider_ctrl == BIOS.MySpecialFunc.FUNC_HOTKEY_OFFICE_MODE ||
+                        slider_ctrl == BIOS.MySpecialFunc.FUNC_HOTKEY_GAMING_MODE ||
+                        slider_ctrl == BIOS.MySpecialFunc.FUNC_HOTKEY_HIGHPERFORMANCE_MODE) {
                     switch ((uint)slider_ctrl) {
                         default:
                             power_other.IsChecked = true;
@@ -541,7 +541,7 @@ namespace ControlCenterSpace {
                             Perf.R4_GPU_Perf = 50.0;
                             Perf.R5_Cooling = 50.0;
                             break;
-                        case m_special_func.FUNC_HOTKEY_OFFICE_MODE:
+                        case BIOS.MySpecialFunc.FUNC_HOTKEY_OFFICE_MODE:
                             MyDebug.show("FUNC_HOTKEY_AUDIO_MODE");
                             power_audio.IsChecked = true;
                             Perf.R1_NoiseReduction = 90.0;
@@ -550,7 +550,7 @@ namespace ControlCenterSpace {
                             Perf.R4_GPU_Perf = 65.0;
                             Perf.R5_Cooling = 55.0;
                             break;
-                        case m_special_func.FUNC_HOTKEY_HIGHPERFORMANCE_MODE:
+                        case BIOS.MySpecialFunc.FUNC_HOTKEY_HIGHPERFORMANCE_MODE:
                             MyDebug.show("FUNC_HOTKEY_HIGHPERFORMANCE_MODE");
                             power_high.IsChecked = true;
                             Perf.R1_NoiseReduction = 50.0;
@@ -559,7 +559,7 @@ namespace ControlCenterSpace {
                             Perf.R4_GPU_Perf = 100.0;
                             Perf.R5_Cooling = 100.0;
                             break;
-                        case m_special_func.FUNC_HOTKEY_GAMING_MODE:
+                        case BIOS.MySpecialFunc.FUNC_HOTKEY_GAMING_MODE:
                             MyDebug.show("FUNC_HOTKEY_GAMING_MODE");
                             power_gaming.IsChecked = true;
                             Perf.R1_NoiseReduction = 70.0;

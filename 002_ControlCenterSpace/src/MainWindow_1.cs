@@ -385,6 +385,10 @@ namespace ControlCenterSpace
             }
             _contentLoaded = true;
 
+            // The design size: the constructor fits it to the screen (MyScreenScale) and the layout scales from it.
+            Width = 1280;
+            Height = 720;
+
             Loaded += Window_Loaded;
             Closed += Window_Closed;
             SizeChanged += Window_SizeChanged;
@@ -645,7 +649,8 @@ namespace ControlCenterSpace
             led3.Click += Led3_Click;
             led_logo = new RadioButton();
             led_logo.Click += Led_logo_Click;
-            led_trunk = new RadioButton();
+            // The caption is the key LoadLanguageSub looks its text up by.
+            led_trunk = new RadioButton { Content = "Trunk" };
             led_trunk.Click += Led_trunk_Click;
             var zonePanel = new StackPanel { Orientation = Orientation.Horizontal };
             AddAll(zonePanel, led1, led2, led3, led_logo, led_trunk);

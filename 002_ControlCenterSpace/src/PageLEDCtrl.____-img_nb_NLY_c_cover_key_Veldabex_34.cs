@@ -19,8 +19,8 @@ namespace ControlCenterSpace{
             // Every firmware call here starts by clearing the shared _WMI.data block and then
             // filling a0/a1, so no field from an earlier call is sent along.
             _WMI.data.clear();
-            _WMI.data.a0 = (uint)_WMI.ACPIWMI_CMD.GET_FUNC;
-            _WMI.data.a1 = (uint)_WMI.PARA_SYSTEMCTRL_ID.MODELSKUID;
+            _WMI.data.a0 = (uint)BIOS.MyWmiBase.ACPIWMI_CMD.GET_FUNC;
+            _WMI.data.a1 = (uint)BIOS.MyWmiBase.PARA_SYSTEMCTRL_ID.MODELSKUID;
             // On failure nothing is changed: the layout stays as declared, ModelSKUID keeps its
             // old value, and IsNewPowerMode and IsNonKeyboardLED are left as they were.
             if (false == _WMI.ACPIPerformSMI())
@@ -285,8 +285,8 @@ namespace ControlCenterSpace{
         private void GetHardwareStatus()
         {
             _WMI.data.clear();
-            _WMI.data.a0 = (uint)_WMI.ACPIWMI_CMD.GET_FUNC;
-            _WMI.data.a1 = (uint)_WMI.PARA_SYSTEMCTRL_ID.BOARD_BIT;
+            _WMI.data.a0 = (uint)BIOS.MyWmiBase.ACPIWMI_CMD.GET_FUNC;
+            _WMI.data.a1 = (uint)BIOS.MyWmiBase.PARA_SYSTEMCTRL_ID.BOARD_BIT;
             if (_WMI.ACPIPerformSMI())
             {
                 if (_WMI.data.a4 == 0x00000002u)
@@ -335,8 +335,8 @@ namespace ControlCenterSpace{
         public bool CheckBIOSVersion()
         {
             _WMI.data.clear();
-            _WMI.data.a0 = (uint)_WMI.ACPIWMI_CMD.GET_FUNC;
-            _WMI.data.a1 = (uint)_WMI.PARA_SYSTEMCTRL_ID.MODELSKUID;
+            _WMI.data.a0 = (uint)BIOS.MyWmiBase.ACPIWMI_CMD.GET_FUNC;
+            _WMI.data.a1 = (uint)BIOS.MyWmiBase.PARA_SYSTEMCTRL_ID.MODELSKUID;
 
             if (_WMI.ACPIPerformSMI())
             {
@@ -598,8 +598,8 @@ namespace ControlCenterSpace{
         {
             MyDebug.show("++++++++++++ SetEventStatus ++++++++++++");
             _WMI.data.clear();
-            _WMI.data.a0 = (uint)_WMI.ACPIWMI_CMD.SET_FUNC;
-            _WMI.data.a1 = (uint)_WMI.PARA_SYSTEMCTRL_ID.NOTIFYCLEAREVENT;
+            _WMI.data.a0 = (uint)BIOS.MyWmiBase.ACPIWMI_CMD.SET_FUNC;
+            _WMI.data.a1 = (uint)BIOS.MyWmiBase.PARA_SYSTEMCTRL_ID.NOTIFYCLEAREVENT;
             if (EventID == 2)
             {
                 _WMI.data.a2 = EventData;

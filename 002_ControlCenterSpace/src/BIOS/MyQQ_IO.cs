@@ -44,6 +44,16 @@ namespace ControlCenterSpace.BIOS
             m_init_ok = false;
         }
 
+        /// <summary>Closes the native side when init opened it, then clears the flag.</summary>
+        public void close0()
+        {
+            if (m_init_ok)
+            {
+                close3();
+            }
+            close();
+        }
+
 
         public bool init()
         {

@@ -1,0 +1,44 @@
+/*
+ * The window's classes that need no WPF, through the calls the window makes: the hardware monitor's processor,
+ * memory and disk figures.
+ */
+using System.Threading;
+using ControlCenterSpace.BIOS;
+using Xunit;
+
+namespace ControlCenter.Tests
+{
+    public class WindowMonitorTests
+    {
+        [Fact]
+        public void CpuLoadAndClockAreComputed()
+        {
+            CPUOC oc = new CPUOC();
+            oc.Initial();
+            Thread.Sleep(200);
+            oc.GetCPUInformation();
+            Assert.InRange(oc.CPU_Usage, 0.0, 100.0);
+            Assert.True(oc.CPU_Freq >= 0.0);
+        }
+
+        [Fact]
+        public void MemoryUsageIsUsedOverTotal()
+        {
+            double total, used;
+            double usage = new MemUsage().GetMemoryUsage2(out total, out used);
+            Assert.True(total > 0);
+            Assert.InRange(used, 0.0, total);
+            Assert.Equal(used * 100 / total, usage, 6);
+        }
+
+        [Fact]
+        public void DiskUsageIsTakenOverTheFixedDrives()
+        {
+            double total, free;
+            double usage = new DiskUsage().GetTotalFreeSpace2(out total, out free);
+            Assert.True(total > 0);
+            Assert.InRange(free, 0.0, total);
+            Assert.Equal((total - free) * 100 / total, usage, 6);
+        }
+    }
+}
