@@ -42,6 +42,7 @@ namespace ControlCenter.Tests
             GMRegisty.SetRegistryStr(3, "abc");
             Assert.Equal(0xFFFFFFFE, GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SQD));
             Assert.Equal("abc", GMRegisty.GetRegistryStr(3));
+            Assert.Equal("NULL", GMRegisty.GetRegistryStr(200));     // never written: the window then writes its defaults
 
             f.Reply(0x0210, "1 2 3 4 5 6 0x7");
             var wmi = new MyWmiBase();
