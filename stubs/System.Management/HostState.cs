@@ -92,8 +92,7 @@ namespace System.Management
                     {
                         if (method != "Activate")
                             throw new ManagementException(ManagementStatus.InvalidMethod, "Invalid method: " + method);
-                        foreach (string[] row in Rows("powerplans", 3))
-                            Update("powerplans", 3, row[0], r => r[2] = (r[0] == guid).ToString());
+                        Update("powerplans", 3, null, r => r[2] = (r[0] == guid).ToString());
                         return 0u;
                     });
                     plan["InstanceID"] = @"Microsoft:PowerPlan\" + guid;
@@ -178,12 +177,13 @@ namespace System.Management
             }
         }
 
+        /// <summary>Changes the rows whose first field is key (every row for null) and writes the file back.</summary>
         static void Update(string name, int fields, string key, Action<string[]> change)
         {
             lock (fileLock)
             {
                 var rows = Rows(name, fields);
-                foreach (string[] row in rows.Where(r => r[0] == key))
+                foreach (string[] row in rows.Where(r => key == null || r[0] == key))
                     change(row);
                 File.WriteAllLines(Path.Combine(Dir, name), rows.Select(r => string.Join("|", r)));
             }
