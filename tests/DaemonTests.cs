@@ -210,7 +210,7 @@ namespace ControlCenter.Tests
         {
             f.Daemon.RestartMonitorWMIEvent();
             f.Set("IsMonitorPowerPlan", true);
-            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (uint)GMRegisty.CC_CLOSE.CC_CLOSE_QUIT);
+            GMRegisty.SetRegistry((byte)14, 2);           // the window's write when it opens
             DaemonFixture.WaitFor(() => !(bool)f.Get("IsMonitorPowerPlan"));
             DaemonFixture.WaitFor(() => GMRegisty.GetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE) == (uint)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
 
@@ -220,7 +220,7 @@ namespace ControlCenter.Tests
             Assert.True(File.Exists(queued));
 
             string messages = f.Read("messages");
-            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (uint)GMRegisty.CC_CLOSE.CC_CLOSE_START);
+            GMRegisty.SetRegistry((byte)GMRegisty.REG_MAIN.SQD, 1);     // and when it closes
             DaemonFixture.WaitFor(() => (bool)f.Get("IsMonitorPowerPlan"));
             DaemonFixture.WaitFor(() => GMRegisty.GetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE) == (uint)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
             DaemonFixture.WaitFor(() => !File.Exists(queued) && f.Read("messages").Length > messages.Length);

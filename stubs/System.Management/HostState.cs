@@ -197,7 +197,7 @@ namespace System.Management
             if (!conditions.TryGetValue("Hive", out hive) || !conditions.TryGetValue("KeyPath", out keyPath))
                 throw new ManagementException(ManagementStatus.InvalidQuery, "RegistryKeyChangeEvent needs Hive and KeyPath");
             var root = hive == "HKEY_LOCAL_MACHINE" ? Microsoft.Win32.Registry.LocalMachine : Microsoft.Win32.Registry.CurrentUser;
-            using (var key = root.OpenSubKey(keyPath))
+            lock (typeof(Microsoft.Win32.Registry)) using (var key = root.OpenSubKey(keyPath))     // as GMRegisty locks
             {
                 if (key == null)
                     return values;
