@@ -5,6 +5,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ControlCenterSpace;
@@ -206,6 +207,24 @@ namespace ControlCenter.Tests
         }
 
         [Fact]
+        public void ExitArgumentBroadcastsCloseAndEnds()
+        {
+            string dir = Path.Combine(f.Dir, "exit");
+            Directory.CreateDirectory(dir);
+            string exe = typeof(ControlCenterDaemon.ControlCenterDaemon).Assembly.Location;
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" /exit") { UseShellExecute = false, RedirectStandardError = true, WorkingDirectory = Path.GetDirectoryName(exe) };
+            start.EnvironmentVariables["CC_WMI_DIR"] = dir;
+            using (Process daemon = Process.Start(start))
+            {
+                string errors = daemon.StandardError.ReadToEnd();
+                Assert.True(daemon.WaitForExit(30000));
+                Assert.Equal("", errors);
+                Assert.Equal(0, daemon.ExitCode);
+            }
+            Assert.Contains("wParam=0x2 ", File.ReadAllText(Path.Combine(dir, "messages")));
+        }
+
+        [Fact]
         public void HandOverQuitStopsEventsAndStartResumesThem()
         {
             f.Daemon.RestartMonitorWMIEvent();
@@ -224,6 +243,25 @@ namespace ControlCenter.Tests
             DaemonFixture.WaitFor(() => (bool)f.Get("IsMonitorPowerPlan"));
             DaemonFixture.WaitFor(() => GMRegisty.GetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE) == (uint)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
             DaemonFixture.WaitFor(() => !File.Exists(queued) && f.Read("messages").Length > messages.Length);
+        }
+
+        [Fact]
+        public void SecondStartBringsFirstToFrontAndOpensWindow()
+        {
+            f.Set("IsMonitorPowerPlan", true);
+            string messages = f.Read("messages");
+            File.Delete(Path.Combine(f.AppDir, "started.txt"));
+            var main = typeof(ControlCenterDaemon.ControlCenterDaemon).Assembly.GetType("ControlCenterDaemon.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+            Exception thrown = null;
+            var second = new Thread(() => { try { main.Invoke(null, null); } catch (Exception e) { thrown = e; } });
+            second.SetApartmentState(ApartmentState.STA);
+            second.Start();
+            Assert.True(second.Join(10000));            // the closed form gets no message loop
+            Assert.Null(thrown);
+            Assert.Contains("wParam=0x1 ", f.Read("messages").Substring(messages.Length));
+            DaemonFixture.WaitFor(() => File.Exists(Path.Combine(f.AppDir, "started.txt")));
+            DaemonFixture.WaitFor(() => !(bool)f.Get("IsMonitorPowerPlan"));     // the first daemon took the QUIT
+            DaemonFixture.WaitFor(() => GMRegisty.GetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE) == (uint)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
         }
 
         [Fact]

@@ -151,6 +151,7 @@ namespace ControlCenterDaemon
             if (m_argu.is_close_program == 1)
             {
                 CloseApplication();
+                this.Close();
                 return;
             }
             MyDebug.show("2. check_reload");            
@@ -484,8 +485,12 @@ namespace ControlCenterDaemon
             MyDebug.show("CloseApplication++");
             m_special_func.func_close_window();
 
-            watcher_registry.Stop();
-            watcher_registry.Dispose();
+            // Only a running daemon has started the registry watcher.
+            if (watcher_registry != null)
+            {
+                watcher_registry.Stop();
+                watcher_registry.Dispose();
+            }
 
             MyDebug.show("CloseApplication--");
         }

@@ -15,7 +15,10 @@ namespace ControlCenterDaemon
             Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new ControlCenterDaemon());
+            // The constructor closes the form of a start that ends at once (/exit, a second daemon).
+            ControlCenterDaemon daemon = new ControlCenterDaemon();
+            if (!daemon.IsDisposed)
+                Application.Run(daemon);
         }
     }
 }

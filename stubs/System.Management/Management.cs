@@ -261,8 +261,15 @@ namespace System.Management
             }
             var handler = EventArrived;
             foreach (var ev in arrived)
-                if (handler != null)
-                    handler(this, new EventArrivedEventArgs(ev));
+                try
+                {
+                    if (handler != null)
+                        handler(this, new EventArrivedEventArgs(ev));
+                }
+                catch (Exception)
+                {
+                    // As WMI's event sink: an exception in a handler does not end the process.
+                }
         }
     }
 }
