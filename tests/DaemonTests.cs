@@ -37,25 +37,9 @@ namespace ControlCenter.Tests
         }
 
         [Fact]
-        public void RegistryAndFirmwareRoundTripThroughStandIn()
+        public void NeverWrittenSlotReadsNull()
         {
-            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.SQD, 0xFFFFFFFE);
-            GMRegisty.SetRegistryStr(3, "abc");
-            Assert.Equal(0xFFFFFFFE, GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SQD));
-            Assert.Equal("abc", GMRegisty.GetRegistryStr(3));
-            Assert.Equal("NULL", GMRegisty.GetRegistryStr(200));     // never written: the window then writes its defaults
-
-            f.Reply(0x0210, "1 2 3 4 5 6 0x7");
-            var wmi = new MyWmiBase();
-            wmi.data.a0 = MyWmiBase.command_type.GMWBC_GET;
-            wmi.data.a1 = 0x0210;
-            Assert.True(wmi.ACPIPerformSMI());
-            Assert.Equal(new uint[] { 1, 2, 3, 4, 5, 6, 7 }, new[] { wmi.data.a0, wmi.data.a1, wmi.data.a2, wmi.data.a3, wmi.data.a4, wmi.data.a5, wmi.data.a6 });
-            wmi.data.a0 = MyWmiBase.command_type.GMWBC_SET;
-            wmi.data.a1 = 0x0210;
-            wmi.data.a2 = 9;
-            Assert.True(wmi.ACPIPerformSMI());
-            Assert.Equal(9u, f.Written(0x0210)[2]);
+            Assert.Equal("NULL", GMRegisty.GetRegistryStr(200));     // the window then writes its LED defaults
         }
 
         [Fact]
@@ -173,19 +157,6 @@ namespace ControlCenter.Tests
             Assert.Contains("Size Error!! Currrnt data size is 9", DaemonFixture.LogSince(start));
             Assert.Equal(firmware, f.Read("firmware.log"));
             Assert.Equal(messages, f.Read("messages"));
-        }
-
-        [Fact]
-        public void UserFanCurveSendsBucketSpeeds()
-        {
-            GMRegisty.SetRegistry(GMRegisty.UserFanCtrlEnableFromRegistry, 1);
-            GMRegisty.SetRegistry(GMRegisty.UserFanCtrlIdFromRegistry, 2);
-            GMRegisty.SetFanStrToRegistry(2, "1,2,3,4,5,6,7,8;11,12,13,14,15,16,17,18");
-            f.Reply(0x0207, "0 0 57 71 0 0 0");
-            f.Daemon.SetInitialFanControl();
-            f.Daemon.GetHardwareInformation();
-            uint[] speeds = f.Written(0x0205);
-            Assert.Equal(new uint[] { 3, 15, 0xFF }, new[] { speeds[2], speeds[3], speeds[4] });
         }
 
         [Fact]

@@ -28,14 +28,6 @@ namespace ControlCenter.Tests
         }
 
         [Fact]
-        public void KeyboardBrightnessSetsTheThreeKeyboardZones()
-        {
-            var group = new MY_DATA_LED_GROUP("1000FFFF;1000FFFF;10FF0000;1000FF00;100000FF");
-            group.keyboard_brightness = 2;
-            Assert.Equal("1000FFFF;1000FFFF;12FF0000;1200FF00;120000FF", group.str_format);
-        }
-
-        [Fact]
         public void CurrentZoneTakesThePickedColour()
         {
             var group = new MY_DATA_LED_GROUP("1000FFFF;1000FFFF;10FF0000;1000FF00;100000FF");

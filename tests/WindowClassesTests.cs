@@ -2,7 +2,7 @@
  * The window's classes that need no WPF, through the calls the window makes: the hardware monitor's processor,
  * memory and disk figures.
  */
-using System.Threading;
+using System.Diagnostics;
 using ControlCenterSpace.BIOS;
 using Xunit;
 
@@ -15,9 +15,12 @@ namespace ControlCenter.Tests
         {
             CPUOC oc = new CPUOC();
             oc.Initial();
-            Thread.Sleep(200);
+            var busy = Stopwatch.StartNew();
+            while (busy.ElapsedMilliseconds < 300)
+            {
+            }
             oc.GetCPUInformation();
-            Assert.InRange(oc.CPU_Usage, 0.0, 100.0);
+            Assert.InRange(oc.CPU_Usage, 0.1, 100.0);     // this thread kept a processor busy
             Assert.True(oc.CPU_Freq >= 0.0);
         }
 

@@ -24,13 +24,13 @@ namespace ControlCenterSpace
     public partial class MainWindow : Window
     { 
         [DllImport("user32.dll", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
-        private static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+        private static extern nint SendMessage(nint hWnd, uint Msg, nint wParam, nint lParam);
 
         [DllImport("user32.dll", EntryPoint = "PostMessage", CharSet = CharSet.Auto)]
-        private static extern IntPtr PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+        private static extern nint PostMessage(nint hWnd, uint Msg, nint wParam, nint lParam);
 
         [DllImport("user32.dll", EntryPoint = "PostMessage", CharSet = CharSet.Auto)]
-        private static extern IntPtr PostMessage(uint hWnd, uint Msg, uint wParam, uint lParam);
+        private static extern nint PostMessage(uint hWnd, uint Msg, uint wParam, uint lParam);
 
         [DllImport("user32.dll", EntryPoint = "ReleaseCapture")]
         public static extern bool ReleaseCapture();

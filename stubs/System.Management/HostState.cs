@@ -32,8 +32,7 @@ namespace System.Management
 
         static string Scope(string scope)
         {
-            scope = scope.Replace('/', '\\').ToLowerInvariant();
-            return scope.StartsWith(@"\\") ? scope.Substring(scope.IndexOf('\\', 2) + 1) : scope;
+            return scope.Replace('/', '\\').ToLowerInvariant();
         }
 
         static bool Is(string scope, string wanted, string className, string expected)
@@ -59,8 +58,6 @@ namespace System.Management
                     args[1] = CallFirmware((uint[])args[0]);
                     return 0u;
                 });
-                fw["InstanceName"] = @"ACPI\PNP0C14\0_0";
-                fw["Active"] = true;
                 yield return fw;
             }
             else if (Is(scope, @"root\cimv2", className, Devices))
@@ -76,10 +73,7 @@ namespace System.Management
                         return 0u;
                     });
                     dev["DeviceID"] = id;
-                    dev["Name"] = f[1];
                     dev["HardwareID"] = f[2].Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-                    dev["ConfigManagerErrorCode"] = uint.Parse(f[3]);
-                    dev["Status"] = f[3] == "0" ? "OK" : "Error";
                     yield return dev;
                 }
             }
@@ -96,7 +90,6 @@ namespace System.Management
                         return 0u;
                     });
                     plan["InstanceID"] = @"Microsoft:PowerPlan\" + guid;
-                    plan["ElementName"] = f[1];
                     plan["IsActive"] = bool.Parse(f[2]);
                     yield return plan;
                 }
@@ -189,15 +182,14 @@ namespace System.Management
             }
         }
 
-        /// <summary>The values of the key named by a RegistryKeyChangeEvent query's Hive and KeyPath, as text.</summary>
+        /// <summary>The values of the HKEY_LOCAL_MACHINE key named by a RegistryKeyChangeEvent query's KeyPath, as text.</summary>
         internal static Dictionary<string, string> RegistryValues(Dictionary<string, string> conditions)
         {
             var values = new Dictionary<string, string>();
-            string hive, keyPath;
-            if (!conditions.TryGetValue("Hive", out hive) || !conditions.TryGetValue("KeyPath", out keyPath))
-                throw new ManagementException(ManagementStatus.InvalidQuery, "RegistryKeyChangeEvent needs Hive and KeyPath");
-            var root = hive == "HKEY_LOCAL_MACHINE" ? Microsoft.Win32.Registry.LocalMachine : Microsoft.Win32.Registry.CurrentUser;
-            lock (typeof(Microsoft.Win32.Registry)) using (var key = root.OpenSubKey(keyPath))     // as GMRegisty locks
+            string keyPath;
+            if (!conditions.TryGetValue("KeyPath", out keyPath))
+                throw new ManagementException(ManagementStatus.InvalidQuery, "RegistryKeyChangeEvent needs KeyPath");
+            lock (typeof(Microsoft.Win32.Registry)) using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyPath))     // as GMRegisty locks
             {
                 if (key == null)
                     return values;

@@ -10,7 +10,6 @@ namespace System.Management
 {
     public enum ManagementStatus
     {
-        NoError = 0,
         Failed = unchecked((int)0x80041001),
         NotFound = unchecked((int)0x80041002),
         InvalidClass = unchecked((int)0x80041010),
@@ -82,7 +81,7 @@ namespace System.Management
 
     public class ManagementBaseObject
     {
-        internal readonly Dictionary<string, object> props = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, object> props = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
         internal ManagementBaseObject(string className)
         {
@@ -102,14 +101,9 @@ namespace System.Management
             }
             set { props[propertyName] = value; }
         }
-
-        public object GetPropertyValue(string propertyName)
-        {
-            return this[propertyName];
-        }
     }
 
-    public class ManagementObject : ManagementBaseObject, IDisposable
+    public class ManagementObject : ManagementBaseObject
     {
         readonly Func<string, object[], object> invoke;
 
@@ -123,11 +117,9 @@ namespace System.Management
         {
             return invoke(methodName, args ?? new object[0]);
         }
-
-        public void Dispose() { }
     }
 
-    public class ManagementObjectCollection : IEnumerable, IDisposable
+    public class ManagementObjectCollection : IEnumerable
     {
         readonly List<ManagementObject> items;
 
@@ -142,8 +134,6 @@ namespace System.Management
         {
             return items.GetEnumerator();
         }
-
-        public void Dispose() { }
     }
 
     public class ManagementObjectSearcher : IDisposable
@@ -159,20 +149,7 @@ namespace System.Management
 
         public ManagementObjectCollection Get()
         {
-            var found = new List<ManagementObject>();
-            foreach (ManagementObject obj in HostState.Instances(scope, query.ClassName))
-            {
-                bool match = true;
-                foreach (var cond in query.Conditions)
-                {
-                    object value;
-                    if (!obj.props.TryGetValue(cond.Key, out value) || !string.Equals(Convert.ToString(value), cond.Value, StringComparison.OrdinalIgnoreCase))
-                        match = false;
-                }
-                if (match)
-                    found.Add(obj);
-            }
-            return new ManagementObjectCollection(found);
+            return new ManagementObjectCollection(new List<ManagementObject>(HostState.Instances(scope, query.ClassName)));
         }
 
         public void Dispose() { }
@@ -250,10 +227,7 @@ namespace System.Management
                     if (!HostState.SameValues(now, lastValues))
                     {
                         lastValues = now;
-                        var ev = new ManagementBaseObject("RegistryKeyChangeEvent");
-                        ev["Hive"] = query.Conditions["Hive"];
-                        ev["KeyPath"] = query.Conditions["KeyPath"];
-                        arrived.Add(ev);
+                        arrived.Add(new ManagementBaseObject("RegistryKeyChangeEvent"));
                     }
                 }
                 else

@@ -1,6 +1,6 @@
 /*
- * The window's language: Init reads the stored language setting (an LCID in GMRegisty.REG_MAIN.SYSTEM_LANGUAGE,
- * one of GMCONST's, anything else is English) into m_Lang2. m_LangPath names the ResourceDictionary of the
+ * The window's language: Init reads the stored language setting (an LCID in GMRegisty.REG_MAIN.SYSTEM_LANGUAGE)
+ * into m_Lang2, which callers compare only with simplified Chinese. m_LangPath names the ResourceDictionary of the
  * window's texts for Application.LoadComponent; one dictionary ships, English, and every language uses it.
  */
 namespace ControlCenterSpace.BIOS
@@ -11,10 +11,6 @@ namespace ControlCenterSpace.BIOS
         {
             C_ENGLISH,
             C_CHINESE_PRC,
-            C_CHINESE_TW,
-            C_KOREAN,
-            C_RUSSIAN,
-            C_TURKISH,
         }
 
         public static MyCountry m_Lang2 = MyCountry.C_ENGLISH;
@@ -23,15 +19,7 @@ namespace ControlCenterSpace.BIOS
         public static void Init()
         {
             uint lcid = GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE);
-            switch (lcid)
-            {
-                case GMCONST.ZH_CN: m_Lang2 = MyCountry.C_CHINESE_PRC; break;
-                case GMCONST.ZH_TW: m_Lang2 = MyCountry.C_CHINESE_TW; break;
-                case GMCONST.KO_KR: m_Lang2 = MyCountry.C_KOREAN; break;
-                case GMCONST.RU_RU: m_Lang2 = MyCountry.C_RUSSIAN; break;
-                case GMCONST.TR_TU: m_Lang2 = MyCountry.C_TURKISH; break;
-                default: m_Lang2 = MyCountry.C_ENGLISH; break;
-            }
+            m_Lang2 = lcid == GMCONST.ZH_CN ? MyCountry.C_CHINESE_PRC : MyCountry.C_ENGLISH;
             MyDebug.show(string.Format("MyMultiLanguage: LCID {0:X4}, {1}, {2}", lcid, m_Lang2, m_LangPath));
         }
     }
