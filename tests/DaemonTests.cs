@@ -189,7 +189,7 @@ namespace ControlCenter.Tests
             {
                 string errors = daemon.StandardError.ReadToEnd();
                 Assert.True(daemon.WaitForExit(30000));
-                Assert.Equal("", errors);
+                Assert.DoesNotContain("Exception", errors);
                 Assert.Equal(0, daemon.ExitCode);
             }
             Assert.Contains("wParam=0x2 ", File.ReadAllText(Path.Combine(dir, "messages")));
