@@ -178,6 +178,27 @@ namespace ControlCenter.Tests
         }
 
         [Fact]
+        public void ThreeFanPlatformRunsAnUnsavedSystemCurve()
+        {
+            f.Reply(0x0201, "0x0200 0 52 0 0 0 0");
+            f.Call("GetSupportStatus");
+            try
+            {
+                GMRegisty.SetRegistry(GMRegisty.UserFanCtrlIdFromRegistry, 1);     // its system fan's slot, 4, was never saved
+                f.Daemon.SetInitialFanControl();
+                f.Reply(0x0207, "0 0 57 71 0 0 0");
+                f.Call("timer2_Tick", null, EventArgs.Empty);
+                uint[] speeds = f.Written(0x0205);
+                Assert.Equal(new uint[] { 30, 55, 0 }, new[] { speeds[2], speeds[3], speeds[4] });
+            }
+            finally
+            {
+                f.Reply(0x0201, "0x0200 0 0 0 0 0 0");
+                f.Call("GetSupportStatus");
+            }
+        }
+
+        [Fact]
         public void ExitArgumentBroadcastsCloseAndEnds()
         {
             string dir = Path.Combine(f.Dir, "exit");

@@ -1,6 +1,6 @@
 /*
  * The window's classes that need no WPF, through the calls the window makes: the hardware monitor's processor,
- * memory and disk figures.
+ * memory and disk figures, and the layout's scale.
  */
 using System.Diagnostics;
 using ControlCenterSpace.BIOS;
@@ -42,6 +42,15 @@ namespace ControlCenter.Tests
             Assert.True(total > 0);
             Assert.InRange(free, 0.0, total);
             Assert.Equal((total - free) * 100 / total, usage, 6);
+        }
+
+        [Fact]
+        public void LayoutStaysAsItIsBeforeTheDesignSizeIsKnown()
+        {
+            // A start that closes at once (/i, /u, /exit) is shown before MyScreenScale.init.
+            double left = 1, top = 1, scaleWidth = 0, scaleHeight = 0;
+            new MyScreenScale().windows_size_changed(1280, 720, ref left, ref top, ref scaleWidth, ref scaleHeight);
+            Assert.Equal(new double[] { 0, 0, 1, 1 }, new[] { left, top, scaleWidth, scaleHeight });
         }
     }
 }

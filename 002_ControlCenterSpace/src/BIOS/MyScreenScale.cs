@@ -49,6 +49,13 @@ namespace ControlCenterSpace.BIOS
         /// </summary>
         public void windows_size_changed(double width, double height, ref double left, ref double top, ref double scaleWidth, ref double scaleHeight)
         {
+            // Before init (a start that closes at once) there is no design size: the layout stays as it is.
+            if (m_design_width == 0 || m_design_height == 0)
+            {
+                scaleWidth = scaleHeight = 1;
+                left = top = 0;
+                return;
+            }
             double scale = Math.Min(width / m_design_width, height / m_design_height);
             scaleWidth = scale;
             scaleHeight = scale;
