@@ -16,6 +16,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Shapes;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Windows.Interop;
 
 using System.Management;
@@ -668,7 +669,8 @@ namespace ControlCenterSpace
 
             image1 = new Image();
             image_nlz_kb = new Image();
-            my_keyboard_mask = new Border();
+            // Each mask Border shows its 800 x 300 zone mask at half size; a transparent background takes the click.
+            my_keyboard_mask = new Border { Width = 400, Height = 150, Background = Brushes.Transparent };
             var nlzGrid = new Grid();
             // On the NLZ page image1 sits outside the clickable region while image_nlz_kb and the
             // mask sit inside it; on the other three pages only the mask is inside.
@@ -677,21 +679,21 @@ namespace ControlCenterSpace
             TabNB.Items.Add(page_NB_NLZ);
 
             image_NLA = new Image();
-            my_keyboard_mask_NLA = new Border();
+            my_keyboard_mask_NLA = new Border { Width = 400, Height = 150, Background = Brushes.Transparent };
             var nlaGrid = new Grid();
             AddAll(nlaGrid, image_NLA, NewKeyboardRegion(my_keyboard_mask_NLA));
             page_NB_NLA = new TabItem { Content = nlaGrid };
             TabNB.Items.Add(page_NB_NLA);
 
             image_NLX = new Image();
-            my_keyboard_mask_NLX = new Border();
+            my_keyboard_mask_NLX = new Border { Width = 400, Height = 150, Background = Brushes.Transparent };
             var nlxGrid = new Grid();
             AddAll(nlxGrid, image_NLX, NewKeyboardRegion(my_keyboard_mask_NLX));
             page_NB_NLX = new TabItem { Content = nlxGrid };
             TabNB.Items.Add(page_NB_NLX);
 
             image_nly = new Image();
-            my_keyboard_mask_nly = new Border();
+            my_keyboard_mask_nly = new Border { Width = 400, Height = 150, Background = Brushes.Transparent };
             var nlyGrid = new Grid();
             AddAll(nlyGrid, image_nly, NewKeyboardRegion(my_keyboard_mask_nly));
             page_NB_NLY = new TabItem { Content = nlyGrid };
@@ -739,12 +741,16 @@ namespace ControlCenterSpace
             LEDMode_off = new RadioButton();
 
             // 调色盘
-            my_image = new Image();
+            // mouse_pick_color maps the pointer on my_image_mask onto the 380-pixel wheel and its mask, shown 190 wide.
+            var wheel = new System.IO.MemoryStream();
+            Properties.Resources.color_wheel_normal21.Save(wheel, System.Drawing.Imaging.ImageFormat.Png);
+            wheel.Position = 0;
+            my_image = new Image { Width = 190, Height = 190, Source = BitmapFrame.Create(wheel, BitmapCreateOptions.None, BitmapCacheOption.OnLoad) };
             // The wheel image and the arrow share both handlers, so pressing or moving over the
             // arrow acts as it would on the wheel beneath it.
             my_image.MouseMove += my_arrow_MouseMove;
             my_image.MouseLeftButtonDown += image_MouseLeftButtonDown;
-            my_image_mask = new Image();
+            my_image_mask = new Image { Width = 190, Height = 190 };
             target_shift = new TranslateTransform();
             // The arrow is moved through target_shift, a RenderTransform, so shifting it does not
             // trigger a new layout of the palette grid.
@@ -764,13 +770,13 @@ namespace ControlCenterSpace
             my_brightness_level = new TextBlock();
 
             // 情景模式
-            LEDModule_Audio = new RadioButton();
+            LEDModule_Audio = new RadioButton { GroupName = "LEDModule" };
             LEDModule_Audio.Click += LEDModule_Audio_Click;
-            LEDModule_Gaming = new RadioButton();
+            LEDModule_Gaming = new RadioButton { GroupName = "LEDModule" };
             LEDModule_Gaming.Click += LEDModule_Gaming_Click;
-            LEDModule_Performance = new RadioButton();
+            LEDModule_Performance = new RadioButton { GroupName = "LEDModule" };
             LEDModule_Performance.Click += LEDModule_Performance_Click;
-            LEDModule_Custom = new RadioButton();
+            LEDModule_Custom = new RadioButton { GroupName = "LEDModule" };
             LEDModule_Custom.Click += LEDModule_Custom_Click;
 
             LED_on_off = new CheckBox();
