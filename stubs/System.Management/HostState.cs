@@ -51,7 +51,7 @@ namespace System.Management
                 yield break;
             if (Is(scope, @"root\wmi", className, Firmware))
             {
-                var fw = new ManagementObject(Firmware, (method, args) =>
+                var fw = new ManagementObject((method, args) =>
                 {
                     if (method != "ACPIMethod")
                         throw new ManagementException(ManagementStatus.InvalidMethod, "Invalid method: " + method);
@@ -65,7 +65,7 @@ namespace System.Management
                 foreach (string[] f in Rows("devices", 4))
                 {
                     string id = f[0];
-                    var dev = new ManagementObject(Devices, (method, args) =>
+                    var dev = new ManagementObject((method, args) =>
                     {
                         if (method != "Enable" && method != "Disable")
                             throw new ManagementException(ManagementStatus.InvalidMethod, "Invalid method: " + method);
@@ -82,7 +82,7 @@ namespace System.Management
                 foreach (string[] f in Rows("powerplans", 3))
                 {
                     string guid = f[0];
-                    var plan = new ManagementObject(PowerPlans, (method, args) =>
+                    var plan = new ManagementObject((method, args) =>
                     {
                         if (method != "Activate")
                             throw new ManagementException(ManagementStatus.InvalidMethod, "Invalid method: " + method);
@@ -150,7 +150,7 @@ namespace System.Management
                 {
                     break;      // still being written: taken at the next poll
                 }
-                var ev = new ManagementBaseObject(className);
+                var ev = new ManagementBaseObject();
                 ev["EventDetail"] = text.Split(new[] { ' ', ',', '\r', '\n', '\t' }, StringSplitOptions.RemoveEmptyEntries)
                                         .Select(b => (byte)ParseNumber(b.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? b : "0x" + b)).ToArray();
                 events.Add(ev);

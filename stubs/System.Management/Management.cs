@@ -83,12 +83,9 @@ namespace System.Management
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
-        internal ManagementBaseObject(string className)
+        internal ManagementBaseObject()
         {
-            ClassName = className;
         }
-
-        internal string ClassName { get; private set; }
 
         public object this[string propertyName]
         {
@@ -107,7 +104,7 @@ namespace System.Management
     {
         readonly Func<string, object[], object> invoke;
 
-        internal ManagementObject(string className, Func<string, object[], object> invoke) : base(className)
+        internal ManagementObject(Func<string, object[], object> invoke)
         {
             this.invoke = invoke;
         }
@@ -227,7 +224,7 @@ namespace System.Management
                     if (!HostState.SameValues(now, lastValues))
                     {
                         lastValues = now;
-                        arrived.Add(new ManagementBaseObject("RegistryKeyChangeEvent"));
+                        arrived.Add(new ManagementBaseObject());
                     }
                 }
                 else
