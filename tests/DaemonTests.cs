@@ -235,6 +235,14 @@ namespace ControlCenter.Tests
             DaemonFixture.WaitFor(() => (bool)f.Get("IsMonitorPowerPlan"));
             DaemonFixture.WaitFor(() => GMRegisty.GetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE) == (uint)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
             DaemonFixture.WaitFor(() => !File.Exists(queued) && f.Read("messages").Length > messages.Length);
+            var tick = (EventHandler)typeof(System.Windows.Threading.DispatcherTimer).GetField("Tick", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f.Get("timer2"));
+            Assert.Single(tick.GetInvocationList());     // one fan step per tick, however often the setup ran
+
+            f.Daemon.StopMonitorWMIEvent();               // as a daemon started without /1 has it: no event watcher
+            f.Set("watcher_acpi", null);
+            GMRegisty.SetRegistry((byte)14, 2);
+            DaemonFixture.WaitFor(() => GMRegisty.GetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE) == (uint)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
+            Thread.Sleep(300);                            // the stand-in's next poll (100 ms) sees NORMAL before the next write
         }
 
         [Fact]

@@ -267,7 +267,7 @@ namespace ControlCenterDaemon
             // Disposes the ACPI watcher only when it was started.
             CloseMonitorWMIACPIEvent();
 
-            if (IsGPUInitFail)
+            if (!IsGPUInitFail)
                 NV.ReleaseDLL();
 
             // Disposing the NotifyIcon removes it from the tray at once.
@@ -478,6 +478,7 @@ namespace ControlCenterDaemon
             process.Start();
 
             MyDebug.show(String.Format("process.MainWindowTitle = {0}", process.MainWindowTitle));
+            process.Dispose();
         }
 
         private void CloseApplication()
@@ -512,6 +513,9 @@ namespace ControlCenterDaemon
                     WqlEventQuery ACPIWqlEventQuery = new WqlEventQuery(WMIACPIEventClass);
                     ManagementScope ACPIManagementScope = new ManagementScope(WMIACPINamespace);
 
+                    // The watcher that StopMonitorWMIEvent stopped is replaced, so it is disposed.
+                    if (watcher_acpi != null)
+                        watcher_acpi.Dispose();
                     watcher_acpi = new ManagementEventWatcher(ACPIManagementScope, ACPIWqlEventQuery);
                     watcher_acpi.EventArrived += new EventArrivedEventHandler(HandleWMIACPIEvent);  //Event arrive interrup routine
                     watcher_acpi.Start();
@@ -537,7 +541,9 @@ namespace ControlCenterDaemon
         {
             try
             {
-                ParseWMIEventData((byte[])e.NewEvent["EventDetail"]);
+                // The timer's fan reads and writes share _WMI's data block, so they take turns.
+                lock (_WMI)
+                    ParseWMIEventData((byte[])e.NewEvent["EventDetail"]);
             }
             catch (Exception exception)
             {
@@ -730,8 +736,8 @@ namespace ControlCenterDaemon
             if (IsStartToHook == true)
             {
                 MyDebug.show("xxxxxxxxxxxxxxxxxxxxxxxxxxx IsStartToHook == true xxxxxxxxxxxxxxxxxxxxxxxxxxx");
-                // Stop keeps the watcher so RestartMonitorWMIEvent can start it again. Only
-                // CloseMonitorWMIACPIEvent disposes it.
+                // Stop keeps the watcher. The next MonitorWMIACPIEvent disposes it before it makes
+                // a new one, and CloseMonitorWMIACPIEvent disposes it at close.
                 watcher_acpi.Stop();
                 IsStartToHook = false;
             }
@@ -969,8 +975,10 @@ namespace ControlCenterDaemon
                 MyDebug.show("++++++++++++++++++++++++ ControlCenter close event trigger ------------------------");
                 IsMonitorPowerPlan = false;
 
-                // Only stops the ACPI watcher. The next START restarts it.
-                watcher_acpi.Stop();
+                // Only stops the ACPI watcher. The next START restarts it. A daemon started
+                // without /1 has none.
+                if (watcher_acpi != null)
+                    watcher_acpi.Stop();
 
                 GMRegisty.SetRegistry((byte)GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (UInt32)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
 
@@ -1026,9 +1034,12 @@ namespace ControlCenterDaemon
             // Fan control runs inside GetHardwareInformation, before GetHardwareInformation2
             // refreshes SysTemperature. The system fan therefore works from the previous tick's
             // reading, which is 30 after clamping on the first tick.
-            GetHardwareInformation();            
-            if (IsSupport3Fan)
-                GetHardwareInformation2();
+            lock (_WMI)
+            {
+                GetHardwareInformation();            
+                if (IsSupport3Fan)
+                    GetHardwareInformation2();
+            }
         }
 
         public void SetInitialFanControl()
@@ -1054,6 +1065,8 @@ namespace ControlCenterDaemon
                 // send speeds.
                 InitFanValue();
 
+                // Each START runs this setup, so the handler is removed before it is added once.
+                timer2.Tick -= new System.EventHandler(timer2_Tick);
                 timer2.Tick += new System.EventHandler(timer2_Tick);
                 // Fan readings and speeds refresh every 5 seconds while this timer runs.
                 // tray_show, tray_exit and the ControlCenter hotkey stop it.
