@@ -25,8 +25,8 @@ namespace ControlCenterSpace
             int _pick_x;
             int _pick_y;
 
-            System.Drawing.Bitmap img = Properties.Resources.color_wheel_normal21;
-            System.Drawing.Bitmap img_mask = Properties.Resources.color_wheel_normal_mask21;
+            using System.Drawing.Bitmap img = Properties.Resources.color_wheel_normal21;
+            using System.Drawing.Bitmap img_mask = Properties.Resources.color_wheel_normal_mask21;
             
             try
             {
@@ -390,14 +390,15 @@ namespace ControlCenterSpace
             WindowState = System.Windows.WindowState.Minimized;
         }
         /// <summary>
-        /// Close alone only hides the window unless tray_exit_flag is set, because Window_Closing
-        /// cancels it. Environment.Exit ends the process either way.
+        /// Sets tray_exit_flag as the tray's exit does, so Window_Closing lets the close go through
+        /// Window_Closed before Environment.Exit ends the process.
         /// </summary>
         private void header3_Click(object sender, RoutedEventArgs e)
         {
             if (!m_init_okay)
                 return;
 
+            tray_exit_flag = true;
             Close();
             System.Environment.Exit(0);
         }
@@ -437,7 +438,7 @@ namespace ControlCenterSpace
             CloseMonitorWMIACPIEvent();
             m_power.close();
             
-            if (IsGPUInitFail)
+            if (!IsGPUInitFail)
             {
                 NV.ReleaseDLL();
             }

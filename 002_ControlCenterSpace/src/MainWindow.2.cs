@@ -463,7 +463,7 @@ namespace ControlCenterSpace
 
             // The encryption classes live in their own WMI namespace, so this second search needs
             // its own scope instead of the default one used above.
-            ManagementScope scope = new ManagementScope(@"\\root\CIMV2\Security\MicrosoftVolumeEncryption");
+            ManagementScope scope = new ManagementScope(@"\\.\root\CIMV2\Security\MicrosoftVolumeEncryption");
             SelectQuery query = new SelectQuery("Win32_EncryptableVolume");
 
             ManagementObjectSearcher moss = new ManagementObjectSearcher(scope, query);

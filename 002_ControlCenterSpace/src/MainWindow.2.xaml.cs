@@ -502,6 +502,7 @@ namespace ControlCenterSpace
             if (IsSingleZoneLED)
             {
                 led1.IsChecked = true;
+                m_bitmap.Dispose();
                 return;
             }
             try
@@ -539,6 +540,10 @@ namespace ControlCenterSpace
                 MyDebug.show("mouse_pick_keyboard error. (Maybe out of range)");
                 return;
             }
+            finally
+            {
+                m_bitmap.Dispose();
+            }
             return;
         }
 
@@ -554,8 +559,8 @@ namespace ControlCenterSpace
         /// </summary>
         void mouse_pick_color()
         {
-            Bitmap defaultbitmap = ControlCenterSpace.Properties.Resources.color_wheel_normal21;
-            Bitmap color_picker = ControlCenterSpace.Properties.Resources.color_wheel_normal_mask21;
+            using Bitmap defaultbitmap = ControlCenterSpace.Properties.Resources.color_wheel_normal21;
+            using Bitmap color_picker = ControlCenterSpace.Properties.Resources.color_wheel_normal_mask21;
             try
             {
                 System.Windows.Point position = System.Windows.Input.Mouse.GetPosition(my_image_mask);
@@ -928,13 +933,14 @@ namespace ControlCenterSpace
         }
 
         /// <summary>
-        /// Close alone is turned into a Hide by Window_Closing unless tray_exit_flag is set;
-        /// Environment.Exit then ends the process either way.
+        /// Sets tray_exit_flag as the tray's exit does, so Window_Closing lets the close go through
+        /// Window_Closed before Environment.Exit ends the process.
         /// </summary>
         private void header3_Click(object sender, RoutedEventArgs e)
         {
             if (m_init_okay == false)
                 return;
+            tray_exit_flag = true;
             this.Close();
             System.Environment.Exit(0);
         }
@@ -984,7 +990,7 @@ namespace ControlCenterSpace
             ControlCenterSpace.BIOS.MyCommon.m_sub_dll.close0();
             CloseMonitorWMIACPIEvent();
             m_power.close();
-            if (this.IsGPUInitFail == true)
+            if (this.IsGPUInitFail == false)
                 NV.ReleaseDLL();
             GMRegisty.SetRegistry(GMRegisty.REG_MAIN.MARCO_KEY_MODULE, 0u);
 

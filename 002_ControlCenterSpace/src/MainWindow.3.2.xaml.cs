@@ -137,7 +137,7 @@ namespace ControlCenterSpace {
             MyDebug.show("ckb_Wizard_Checked++");
 
             if ( IsOnLEDControlPage ) {
-                IsLEDWizardCheck = false;
+                IsLEDWizardCheck = true;
                 LockLEDCotrol = false;
                 TmpLEDAlpha = GMRegisty.GetRegistry( (byte) GMRegisty.REG_MAIN.BRIGHTNESS );
                 for ( byte zone = 1; zone <= 5; zone++ ) {
@@ -169,7 +169,7 @@ namespace ControlCenterSpace {
             MyDebug.show("ckb_Wizard_Unchecked++");
 
             if ( IsOnLEDControlPage ) {
-                IsLEDWizardCheck = true;
+                IsLEDWizardCheck = false;
 
                 for ( byte zone = 1; zone <= 5; zone++ ) {
                     DataStr = GMRegisty.GetRegistryStr( (byte) get_led_policy() );

@@ -757,7 +757,7 @@ namespace ControlCenterSpace
             MyDebug.show("ckb_Wizard_Checked++");
             if (IsOnLEDControlPage)
             {
-                IsLEDWizardCheck = false;
+                IsLEDWizardCheck = true;
                 LockLEDCotrol = false;
                 // Reads the alpha byte that was saved when the lights were turned off.
                 TmpLEDAlpha = GMRegisty.GetRegistry((byte)GMRegisty.REG_AP_COLOR.KB_BRIGHTNESS);
@@ -802,7 +802,7 @@ namespace ControlCenterSpace
             MyDebug.show("ckb_Wizard_Unchecked++");
             if (IsOnLEDControlPage)
             {
-                IsLEDWizardCheck = true;
+                IsLEDWizardCheck = false;
 
                 for (byte i = 1; i <= 5; i++)
                 {

@@ -240,7 +240,7 @@ namespace ControlCenterSpace
                 pos = System.Windows.Input.Mouse.GetPosition(chartCanvas_CPU);
                 MyDebug.show(string.Format("X={0}, Y={1}", pos.X.ToString(), pos.Y.ToString()));
 
-                if (AdjustPointPostion(dataPoints_CPU, pos.X, pos.Y, true))
+                if (AdjustPointPostion(dataPoints_CPU, pos.X, pos.Y, combo_UserFanType.SelectedIndex == 0))
                 {
                     AddCurvePoint(dataPoints_CPU, coordinatePoints_CPU, pointEllipses_CPU, New_x_point, New_y_point);
                 }
@@ -259,6 +259,8 @@ namespace ControlCenterSpace
         {
             MyDebug.show("+++++++++ ChartCanvas_MouseUp +++++++++");
 
+            // Only a drag that began with a press on the canvas moves a node.
+            bool IsDragEnd = IsCPUMouseClick;
             if (e.LeftButton == MouseButtonState.Released)
                     IsCPUMouseClick = false;
 
@@ -274,7 +276,7 @@ namespace ControlCenterSpace
 
             // The release point is applied once more, so a drop that ends exactly on a node still
             // lands even if the last move was rejected.
-            if (AdjustPointPostion(dataPoints_CPU, pos.X, pos.Y, true))
+            if (IsDragEnd && AdjustPointPostion(dataPoints_CPU, pos.X, pos.Y, combo_UserFanType.SelectedIndex == 0))
             {
                 AddCurvePoint(dataPoints_CPU, coordinatePoints_CPU, pointEllipses_CPU, New_x_point, New_y_point);
             }
@@ -326,8 +328,10 @@ namespace ControlCenterSpace
                     }
                     else
                     {
-                        if (New_y_point > Default_GPU_Fan_Y[postion])
-                            New_y_point = Default_GPU_Fan_Y[postion];
+                        // The system fan (type 2) has a factory curve of its own.
+                        int[] Default_Fan_Y = (combo_UserFanType.SelectedIndex == 2) ? Default_SYS_Fan_Y : Default_GPU_Fan_Y;
+                        if (New_y_point > Default_Fan_Y[postion])
+                            New_y_point = Default_Fan_Y[postion];
                     }
                 }
             }

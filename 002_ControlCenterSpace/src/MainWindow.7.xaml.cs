@@ -581,8 +581,9 @@ namespace ControlCenterSpace
         private void ShowMessage(string message)
         {
             lblMessage.Content = message;
-            // Each call creates and starts a new timer and stores it in MsgTimer. The label then
-            // shows the newest message until a tick clears it.
+            // Each call stops the previous timer, then creates and starts a new one and stores it in
+            // MsgTimer. The label then shows the newest message until a tick clears it.
+            if (MsgTimer != null) MsgTimer.Stop();
             MsgTimer = new DispatcherTimer();
             MsgTimer.Tick += new EventHandler(Msgtimer_Tick);//setup the time 裡上 a trick 
             // TimeSpan(0, 0, 2) is two seconds before the label is cleared.

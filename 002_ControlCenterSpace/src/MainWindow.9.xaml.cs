@@ -541,8 +541,10 @@ namespace ControlCenterSpace
             }
             else
             {
-                power_gaming.IsEnabled = true;
-                power_high.IsEnabled = true;
+                // A scheme without a GUID stays disabled, and on battery PowerLineStatusCheck
+                // left both disabled.
+                power_gaming.IsEnabled = !IsOnDCMode && m_plan.m_choose_guid[1] != Guid.Empty;
+                power_high.IsEnabled = !IsOnDCMode && m_plan.m_choose_guid[0] != Guid.Empty;
             }
            
             refresh_power_plan();

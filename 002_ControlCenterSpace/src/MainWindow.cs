@@ -614,7 +614,7 @@ namespace ControlCenterSpace
                     pos = e.GetPosition(this.chartCanvas_CPU);
                     MyDebug.show(string.Format("X={0}, Y={1}", pos.X.ToString(), pos.Y.ToString()));
 
-                    if (AdjustPointPostion(dataPoints_CPU, pos.X, pos.Y, true))
+                    if (AdjustPointPostion(dataPoints_CPU, pos.X, pos.Y, combo_UserFanType.SelectedIndex == 0))
                         AddCurvePoint(dataPoints_CPU, coordinatePoints_CPU, pointEllipses_CPU, New_x_point, New_y_point);
 
                     // Moving above y = 11, just past the 100% line at y = 10, restarts timer2 even
@@ -630,11 +630,14 @@ namespace ControlCenterSpace
         }
 
         /// <summary>
-        /// Applies the release position once more and restarts timer2 if a drag stopped it.
+        /// Applies the release position once more when it ends a drag, and restarts timer2 if a
+        /// drag stopped it.
         /// </summary>
         private void ChartCanvas_CPU_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             MyDebug.show("+++++++++ ChartCanvas_MouseUp +++++++++");
+            // Only a drag that began with a press on the canvas moves a point.
+            bool IsDragEnd = IsCPUMouseClick;
             if (e.LeftButton == System.Windows.Input.MouseButtonState.Released)
             {
                 IsCPUMouseClick = false;
@@ -648,7 +651,7 @@ namespace ControlCenterSpace
 
             pos = e.GetPosition(this.chartCanvas_CPU);
             MyDebug.show(string.Format("X={0}, Y={1}", pos.X.ToString(), pos.Y.ToString()));
-            if (AdjustPointPostion(dataPoints_CPU, pos.X, pos.Y, true))
+            if (IsDragEnd && AdjustPointPostion(dataPoints_CPU, pos.X, pos.Y, combo_UserFanType.SelectedIndex == 0))
                 AddCurvePoint(dataPoints_CPU, coordinatePoints_CPU, pointEllipses_CPU, New_x_point, New_y_point);
 
             MyDebug.show("--------- ChartCanvas_MouseUp ---------");
@@ -657,9 +660,10 @@ namespace ControlCenterSpace
         /// <summary>
         /// Snaps x to a standard_x_point within ±3 pixels: if one is 150, x 152.5 snaps and x 154
         /// does not. It keeps y unchanged if y lies between two neighbouring standard_y_point
-        /// entries, then clamps y to Default_CPU_Fan_Y or Default_GPU_Fan_Y at that index, so a
-        /// point cannot go slower than the default there. The results go to New_x_point and
-        /// New_y_point, and it returns true only when both are nonzero.
+        /// entries, then clamps y to Default_CPU_Fan_Y, or to Default_GPU_Fan_Y or Default_SYS_Fan_Y
+        /// for the selected fan type, at that index, so a point cannot go slower than the default
+        /// there. The results go to New_x_point and New_y_point, and it returns true only when both
+        /// are nonzero.
         /// </summary>
         public bool AdjustPointPostion(List<System.Windows.Point> dataPoints, double x_point, double y_point, bool IsCPU)
         {
@@ -694,9 +698,9 @@ namespace ControlCenterSpace
                         if (New_y_point > Default_CPU_Fan_Y[pointIndex])
                             New_y_point = Default_CPU_Fan_Y[pointIndex];
                     }
-                    else if (New_y_point > Default_GPU_Fan_Y[pointIndex])
+                    else if (New_y_point > (combo_UserFanType.SelectedIndex == 2 ? Default_SYS_Fan_Y : Default_GPU_Fan_Y)[pointIndex])
                     {
-                        New_y_point = Default_GPU_Fan_Y[pointIndex];
+                        New_y_point = (combo_UserFanType.SelectedIndex == 2 ? Default_SYS_Fan_Y : Default_GPU_Fan_Y)[pointIndex];
                     }
                 }
             }

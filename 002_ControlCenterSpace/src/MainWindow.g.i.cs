@@ -340,12 +340,13 @@ namespace ControlCenterSpace {
                         power_audio_click_func();
                         //audio mode
                         m_special_func.func_performance_mode_event(2);
-                        power_gaming.IsEnabled = false;
-                        power_high.IsEnabled = false;
                     }
+                    power_gaming.IsEnabled = false;
+                    power_high.IsEnabled = false;
                 } else {
-                    power_gaming.IsEnabled = true;
-                    power_high.IsEnabled = true;
+                    // A scheme without a GUID stays disabled.
+                    power_gaming.IsEnabled = m_plan.m_choose_guid[1] != System.Guid.Empty;
+                    power_high.IsEnabled = m_plan.m_choose_guid[0] != System.Guid.Empty;
 
                     switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN)) {
                         case 2:
@@ -801,6 +802,7 @@ namespace ControlCenterSpace {
                         } catch (System.Exception) {
                             MyDebug.show("mouse_pick_keyboard error. (Maybe out of range)");
                         }
+                        bm.Dispose();
                     }
                     break;
             }

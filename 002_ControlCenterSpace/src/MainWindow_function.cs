@@ -767,14 +767,15 @@ namespace ControlCenterSpace {
 
             if (IsTypeCAdapterIn == true)
             {
-                // Office mode is applied only when it is not already the current scheme.
+                // Office mode is applied only when it is not already the current scheme; the other
+                // two buttons are disabled either way.
                 if (m_plan.MyScheme != MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_AUDIO)
                 {
                     power_audio_click_func();
                     m_special_func.func_performance_mode_event(2);
-                    power_gaming.IsEnabled = false;
-                    power_high.IsEnabled = false;
                 }
+                power_gaming.IsEnabled = false;
+                power_high.IsEnabled = false;
             }
             else{
                 power_gaming.IsEnabled = true;
