@@ -698,9 +698,12 @@ namespace ControlCenterSpace
                         if (New_y_point > Default_CPU_Fan_Y[pointIndex])
                             New_y_point = Default_CPU_Fan_Y[pointIndex];
                     }
-                    else if (New_y_point > (combo_UserFanType.SelectedIndex == 2 ? Default_SYS_Fan_Y : Default_GPU_Fan_Y)[pointIndex])
+                    else
                     {
-                        New_y_point = (combo_UserFanType.SelectedIndex == 2 ? Default_SYS_Fan_Y : Default_GPU_Fan_Y)[pointIndex];
+                        // The system fan (type 2) has a factory curve of its own.
+                        int[] Default_Fan_Y = (combo_UserFanType.SelectedIndex == 2) ? Default_SYS_Fan_Y : Default_GPU_Fan_Y;
+                        if (New_y_point > Default_Fan_Y[pointIndex])
+                            New_y_point = Default_Fan_Y[pointIndex];
                     }
                 }
             }
