@@ -56,7 +56,7 @@ namespace ControlCenter.Tests
             Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(GMRegisty.KeyName, false);
             GMRegisty.SetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (uint)GMRegisty.CC_CLOSE.CC_CLOSE_QUIT);
             GMRegisty.SetRegistry(GMRegisty.REG_MAIN.OEMMODE, 1);
-            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, 2);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, (uint)CC_Define.POWER_PLAN_INDEX.AUDIO);
             GMRegisty.SetRegistry(GMRegisty.REG_MAIN.LANGUAGE, 1049);
             GMRegisty.SetRegistry(GMRegisty.UserFanCtrlEnableFromRegistry, 1);
             GMRegisty.SetRegistry(GMRegisty.UserFanCtrlIdFromRegistry, 1);

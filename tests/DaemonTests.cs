@@ -93,7 +93,7 @@ namespace ControlCenter.Tests
         [Fact]
         public void PerformanceKeyStepsPlan()
         {
-            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, 2);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, (uint)CC_Define.POWER_PLAN_INDEX.AUDIO);
             string[] plans = { "High", "Gaming", "Audio" };
             foreach (uint expected in new uint[] { 1, 0, 2 })
             {
@@ -110,7 +110,7 @@ namespace ControlCenter.Tests
         [Fact]
         public void TypeCAdapterForcesAudioAndLocksPerformanceKey()
         {
-            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, 0);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, (uint)CC_Define.POWER_PLAN_INDEX.H);
             f.Reply(0x0206, "0 0 0 0 1 0 0");
             try
             {
@@ -118,14 +118,14 @@ namespace ControlCenter.Tests
                 f.Set("IsTypeCAdapterIn", f.Daemon.DetectAdapterStatus());
                 Assert.True((bool)f.Get("IsTypeCAdapterIn"));
                 f.Daemon.power_audio_click_func();
-                Assert.Equal(2u, GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN));
+                Assert.Equal((uint)CC_Define.POWER_PLAN_INDEX.AUDIO, GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN));
                 Assert.Equal("Audio", f.ActivePlan());
                 Assert.Equal(2u, f.Written(0x0209)[2]);
 
                 f.Forget(0x0400);
                 f.Fire(f.Payload(7, 1));
                 Thread.Sleep(300);
-                Assert.Equal(2u, GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN));
+                Assert.Equal((uint)CC_Define.POWER_PLAN_INDEX.AUDIO, GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN));
                 Assert.Null(f.Written(0x0400));
             }
             finally
@@ -221,7 +221,7 @@ namespace ControlCenter.Tests
         {
             f.Daemon.RestartMonitorWMIEvent();
             f.Set("IsMonitorPowerPlan", true);
-            GMRegisty.SetRegistry((byte)14, 2);           // the window's write when it opens
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (uint)GMRegisty.CC_CLOSE.CC_CLOSE_QUIT);           // the window's write when it opens
             DaemonFixture.WaitFor(() => !(bool)f.Get("IsMonitorPowerPlan"));
             DaemonFixture.WaitFor(() => GMRegisty.GetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE) == (uint)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
 
@@ -231,7 +231,7 @@ namespace ControlCenter.Tests
             Assert.True(File.Exists(queued));
 
             string messages = f.Read("messages");
-            GMRegisty.SetRegistry((byte)GMRegisty.REG_MAIN.SQD, 1);     // and when it closes
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.SQD, (uint)GMRegisty.CC_CLOSE.CC_CLOSE_START);     // and when it closes
             DaemonFixture.WaitFor(() => (bool)f.Get("IsMonitorPowerPlan"));
             DaemonFixture.WaitFor(() => GMRegisty.GetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE) == (uint)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
             DaemonFixture.WaitFor(() => !File.Exists(queued) && f.Read("messages").Length > messages.Length);
@@ -240,7 +240,7 @@ namespace ControlCenter.Tests
 
             f.Daemon.StopMonitorWMIEvent();               // as a daemon started without /1 has it: no event watcher
             f.Set("watcher_acpi", null);
-            GMRegisty.SetRegistry((byte)14, 2);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (uint)GMRegisty.CC_CLOSE.CC_CLOSE_QUIT);
             DaemonFixture.WaitFor(() => GMRegisty.GetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE) == (uint)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
             Thread.Sleep(300);                            // the stand-in's next poll (100 ms) sees NORMAL before the next write
         }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ControlCenter.Tests
 {
-    public class WindowMonitorTests
+    public class WindowClassesTests
     {
         [Fact]
         public void CpuLoadAndClockAreComputed()

@@ -163,7 +163,7 @@ namespace ControlCenterDaemon
 
                 IsMonitorPowerPlan = false;                         //Don't monitor power plan
 
-                GMRegisty.SetRegistry((byte)GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (UInt32)(GMRegisty.CC_CLOSE.CC_CLOSE_QUIT));   //Daemon send CC close event
+                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (UInt32)GMRegisty.CC_CLOSE.CC_CLOSE_QUIT);   //Daemon send CC close event
                 ExecuteControlCenter();                             //Start ControlCenter Interface
 
                 return;                                             //end this daemon 
@@ -180,7 +180,7 @@ namespace ControlCenterDaemon
             // Read first, because IsNewPowerMode and IsSupporUserFan are used by the steps below.
             GetSupportStatus();
             // NORMAL is the idle value of the handshake key that HandleEvent watches.
-            GMRegisty.SetRegistry((byte)GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (UInt32)(GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL));
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (UInt32)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
 
             GetHardwareStatus();
 
@@ -240,10 +240,9 @@ namespace ControlCenterDaemon
             m_plan.init_scheme_guid();
 
             //OEM mode: customized power plan starts from Gaming.
-            if (GMRegisty.GetRegistry((byte)GMRegisty.REG_MAIN.OEMMODE) == 1)
+            if (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.OEMMODE) == 1)
             {
-                // Plan index 1 is Gaming, matching POWER_PLAN_INDEX.GAMING.
-                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, 1);
+                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, (uint)CC_Define.POWER_PLAN_INDEX.GAMING);
                 m_plan.MyScheme = MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_GAMING;
             }
 
@@ -298,9 +297,8 @@ namespace ControlCenterDaemon
 
             MyDebug.show(String.Format("IsNewPowerMode = {0}", IsNewPowerMode.ToString()));
 
-            UInt32 IsSupport = _WMI.data.a2;
             // a2 reports the platform variant. Only the two 3-fan variants enable the system fan.
-            switch (IsSupport)
+            switch (_WMI.data.a2)
             {
                 case (UInt32)MyWmiBase.Is_Support.Supported_For_HG_External_Display_Control_3Fan:
                 case (UInt32)MyWmiBase.Is_Support.Supported_For_G_External_Display_Control_3Fan:
@@ -372,7 +370,7 @@ namespace ControlCenterDaemon
             String strShow;
             // The stored language is a Windows LCID: 2052 Simplified Chinese, 1028 Traditional
             // Chinese, 1042 Korean, 1049 Russian, 1055 Turkish. Any other value gets English.
-            switch (GMRegisty.GetRegistry((byte)GMRegisty.REG_MAIN.LANGUAGE))
+            switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.LANGUAGE))
             {
                 case 2052: // 中文简体
                     strExit = "离开";
@@ -460,14 +458,11 @@ namespace ControlCenterDaemon
             //Dont monitor power plan
             IsMonitorPowerPlan = false;
 
-            String strExecDir = String.Empty;
-            String strParameters = String.Empty;
             String filename = "ControlCenter.exe";
             // The UI is started through the shell by relative name from the current directory. The
             // daemon must therefore run with its own folder as the current directory.
             String strTargetPath = System.IO.Directory.GetCurrentDirectory();
 
-            strExecDir = String.Format("{0}\\{1}", System.IO.Directory.GetCurrentDirectory(), filename);
             System.Diagnostics.Process process = new System.Diagnostics.Process();
             process.StartInfo.CreateNoWindow = false;
             process.StartInfo.FileName = filename;
@@ -559,7 +554,7 @@ namespace ControlCenterDaemon
                 // Only 32-byte payloads are parsed. Anything else is logged and dropped.
                 if (evBytesLength == evBytes.GetLength(0))
                 {
-                    Boolean IsPackEvent = true;
+                    Boolean IsBacklightEvent = true;
                     for (int i = 0; i < 9; i++)
                     {
                         MyDebug.show(String.Format("evBytes[{0}] = {1}", i, evBytes[i]));
@@ -569,9 +564,9 @@ namespace ControlCenterDaemon
                     for (int i = 0; i < 5; i++)
                     {
                         if (evBytes[4 + i] != 0x00)
-                            IsPackEvent = false;
+                            IsBacklightEvent = false;
                     }
-                    if (IsPackEvent)
+                    if (IsBacklightEvent)
                     {
                         // 0xff means no backlight level has been latched yet. The first level
                         // stored here becomes the reference compared below.
@@ -671,14 +666,14 @@ namespace ControlCenterDaemon
                                 // Steps the stored plan index down with wrap-around: 2 becomes 1,
                                 // 1 becomes 0, 0 becomes 2. Stored values above 2 end on Audio,
                                 // either by case 2 or by the default branch.
-                                uint temp_pp = GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN);
-                                if (temp_pp == 0)
-                                    temp_pp = 2;
+                                uint planIndex = GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN);
+                                if (planIndex == 0)
+                                    planIndex = 2;
                                 else
-                                    temp_pp = temp_pp - 1;
+                                    planIndex = planIndex - 1;
 
 
-                                switch (temp_pp)
+                                switch (planIndex)
                                 {
                                     case (uint)CC_Define.POWER_PLAN_INDEX.AUDIO://2
                                         power_audio_click_func();
@@ -737,7 +732,7 @@ namespace ControlCenterDaemon
             {
                 MyDebug.show("xxxxxxxxxxxxxxxxxxxxxxxxxxx IsStartToHook == true xxxxxxxxxxxxxxxxxxxxxxxxxxx");
                 // Stop keeps the watcher. The next MonitorWMIACPIEvent disposes it before it makes
-                // a new one, and CloseMonitorWMIACPIEvent disposes it at close.
+                // a new one.
                 watcher_acpi.Stop();
                 IsStartToHook = false;
             }
@@ -790,10 +785,10 @@ namespace ControlCenterDaemon
         {
             MyDebug.show("SetAlphaChangeData++");
             //get the keyboard mode statue stream 
-            byte str0 = (byte)GMRegisty.GetRegLEDModule();
+            byte ledModule = (byte)GMRegisty.GetRegLEDModule();
             MY_DATA_LED_GROUP ctrl = new MY_DATA_LED_GROUP();
 
-            ctrl.str_format = GMRegisty.GetRegistryStr(str0);
+            ctrl.str_format = GMRegisty.GetRegistryStr(ledModule);
 
             ctrl.keyboard_brightness = value;
 
@@ -801,7 +796,7 @@ namespace ControlCenterDaemon
             ctrl.wmi_led_control(LEDCtrl.REG_LED.LED2);
             ctrl.wmi_led_control(LEDCtrl.REG_LED.LED3);
 
-            GMRegisty.SetRegistryStr(str0, ctrl.str_format);
+            GMRegisty.SetRegistryStr(ledModule, ctrl.str_format);
 
             MyDebug.show("SetAlphaChangeData--");
         }
@@ -816,17 +811,17 @@ namespace ControlCenterDaemon
 
             if (EventID == (byte)HotKey.PerformanceKey)
             {
-                _WMI.data.a2 = (UInt32)EventData;
+                _WMI.data.a2 = EventData;
                 MyDebug.show(String.Format("Clear performance mode hot key event {0}", _WMI.data.a2));
             }
             else if (EventID == (byte)HotKey.ControlCenterKey)
             {
-                _WMI.data.a3 = (UInt32)EventData;
+                _WMI.data.a3 = EventData;
                 MyDebug.show(String.Format("Clear ControlCenter hot key event {0}", _WMI.data.a3));
             }
             else if (EventID == (byte)HotKey.CameraHotKey)
             {
-                _WMI.data.a4 = (UInt32)EventData;
+                _WMI.data.a4 = EventData;
                 MyDebug.show(String.Format("Clear Camera hot key event {0}", _WMI.data.a4));
             }
 
@@ -903,27 +898,25 @@ namespace ControlCenterDaemon
         }
 
         //close process
-        public void TerminateProcess(String cfilename)
+        public void TerminateProcess(String fileName)
         {
-            string[] file_1;
-            string filename = string.Empty;
             // Drops only the last extension, because GetProcessesByName takes a name without
             // ".exe". Example: "ControlCenter.exe" gives "ControlCenter", "a.b.exe" gives "a.b". A
             // name without a dot, like the "ControlCenter" passed from tray_exit, is used
             // unchanged.
-            file_1 = cfilename.Split('.');
-            filename = file_1[0];
-            for (int i = 1; i < file_1.Length - 1; i++)
+            string[] nameParts = fileName.Split('.');
+            string processName = nameParts[0];
+            for (int i = 1; i < nameParts.Length - 1; i++)
             {
-                filename += '.';
-                filename += file_1[i];
+                processName += '.';
+                processName += nameParts[i];
             }
-            MyDebug.show(String.Format("CurrentProcessName = {0}", filename));
-            Console.WriteLine(filename);
+            MyDebug.show(String.Format("CurrentProcessName = {0}", processName));
+            Console.WriteLine(processName);
             // Every local process with that name is killed.
-            foreach (System.Diagnostics.Process process in System.Diagnostics.Process.GetProcessesByName(filename))
+            foreach (System.Diagnostics.Process process in System.Diagnostics.Process.GetProcessesByName(processName))
             {
-                MyDebug.show(String.Format("Kill process {0}", filename));
+                MyDebug.show(String.Format("Kill process {0}", processName));
                 process.Kill();
             }
         }
@@ -961,7 +954,7 @@ namespace ControlCenterDaemon
 
                 IsMonitorPowerPlan = true;                  //Make those registry operation will not trigger system power plan changed event.
 
-                GMRegisty.SetRegistry((byte)GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (UInt32)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
+                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (UInt32)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
 
                 RestartMonitorWMIEvent();
 
@@ -980,7 +973,7 @@ namespace ControlCenterDaemon
                 if (watcher_acpi != null)
                     watcher_acpi.Stop();
 
-                GMRegisty.SetRegistry((byte)GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (UInt32)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
+                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (UInt32)GMRegisty.CC_CLOSE.CC_CLOSE_NORMAL);
 
                 SystemEventMonitor(false);
             }
@@ -1045,12 +1038,11 @@ namespace ControlCenterDaemon
         public void SetInitialFanControl()
         {
             int MyFanId = 0x00;
-            IsUserFanEnabled = Convert.ToBoolean(GMRegisty.GetRegistry((byte)GMRegisty.UserFanCtrlEnableFromRegistry));
+            IsUserFanEnabled = Convert.ToBoolean(GMRegisty.GetRegistry(GMRegisty.UserFanCtrlEnableFromRegistry));
             if (IsUserFanEnabled == true)
             {
-                MyFanId = (int)GMRegisty.GetRegistry((byte)GMRegisty.UserFanCtrlIdFromRegistry);
-                String myFanData = String.Empty;
-                myFanData = GMRegisty.GetUserFanFromRegistry((byte)MyFanId);
+                MyFanId = (int)GMRegisty.GetRegistry(GMRegisty.UserFanCtrlIdFromRegistry);
+                String myFanData = GMRegisty.GetUserFanFromRegistry((byte)MyFanId);
                 MyDebug.show(String.Format("ControlCenterDaemon SetInitialFanControl myFanData = {0}", myFanData));
                 ParsingUserFanData(myFanData);
                 if (IsSupport3Fan)
@@ -1082,36 +1074,36 @@ namespace ControlCenterDaemon
         /// </summary>
         public void ParsingUserFanData(String FanData)
         {
-            char[] delimiterChars1 = { ';' };
-            char[] delimiterChars2 = { ',' };
-            string[] mycode = FanData.Split(delimiterChars1);
+            char[] curveSeparator = { ';' };
+            char[] valueSeparator = { ',' };
+            string[] curves = FanData.Split(curveSeparator);
 
-            string[] mycode1 = mycode[0].Split(delimiterChars2);
+            string[] cpuPercents = curves[0].Split(valueSeparator);
 
-            for (int i = 0; i < mycode1.Length; i++)
+            for (int i = 0; i < cpuPercents.Length; i++)
             {
-                CPUFanPercent[i] = Convert.ToInt32(mycode1[i]);
+                CPUFanPercent[i] = Convert.ToInt32(cpuPercents[i]);
             }
 
-            String[] mycode2 = mycode[1].Split(delimiterChars2);
+            String[] gpuPercents = curves[1].Split(valueSeparator);
 
-            for (int i = 0; i < mycode1.Length; i++)
+            for (int i = 0; i < cpuPercents.Length; i++)
             {
-                GPUFanPercent[i] = Convert.ToInt32(mycode2[i]);
+                GPUFanPercent[i] = Convert.ToInt32(gpuPercents[i]);
             }
         }
 
         public void ParsingUserFanData_SYS(String FanData)
         {
-            char[] delimiterChars1 = { ';' };
-            char[] delimiterChars2 = { ',' };
-            string[] mycode = FanData.Split(delimiterChars1);
+            char[] curveSeparator = { ';' };
+            char[] valueSeparator = { ',' };
+            string[] curves = FanData.Split(curveSeparator);
 
-            string[] mycode1 = mycode[0].Split(delimiterChars2);
+            string[] sysPercents = curves[0].Split(valueSeparator);
 
-            for (int i = 0; i < mycode1.Length; i++)
+            for (int i = 0; i < sysPercents.Length; i++)
             {
-                SYSFanPercent[i] = Convert.ToInt32(mycode1[i]);
+                SYSFanPercent[i] = Convert.ToInt32(sysPercents[i]);
             }
         }
 
@@ -1167,8 +1159,8 @@ namespace ControlCenterDaemon
             IsResetGPU = false;
             IsResetSYS = false;
 
-            MyDebug.show(String.Format("CPUTemperature = {0}", (int)CPUTemperature));
-            MyDebug.show(String.Format("GPUTemperature = {0}", (int)GPUTemperature));
+            MyDebug.show(String.Format("CPUTemperature = {0}", CPUTemperature));
+            MyDebug.show(String.Format("GPUTemperature = {0}", GPUTemperature));
 
             // Readings under 30 are raised to 30 so they fall into the first bucket.
             if (CPUTemperature < 30)
@@ -1263,10 +1255,10 @@ namespace ControlCenterDaemon
                 if (IsSupport3Fan)
                 {
                     MyDebug.show(String.Format("New SYS setting temp = {0}", NewSYSSettingTemp));
-                    SetFanSpeedWMI((byte)CPUFanPercent[(int)Array_CPU_Num], (byte)GPUFanPercent[Array_GPU_Num], (byte)SYSFanPercent[Array_SYS_Num]);
+                    SetFanSpeedWMI((byte)CPUFanPercent[Array_CPU_Num], (byte)GPUFanPercent[Array_GPU_Num], (byte)SYSFanPercent[Array_SYS_Num]);
                 }
                 else
-                    SetFanSpeedWMI((byte)CPUFanPercent[(int)Array_CPU_Num], (byte)GPUFanPercent[Array_GPU_Num], 0xFF); //0xFF == don't control SYS Fan
+                    SetFanSpeedWMI((byte)CPUFanPercent[Array_CPU_Num], (byte)GPUFanPercent[Array_GPU_Num], 0xFF); //0xFF == don't control SYS Fan
             }
         }
 
@@ -1276,9 +1268,9 @@ namespace ControlCenterDaemon
             _WMI.data.clear();
             _WMI.data.a0 = MyWmiBase.command_type.GMWBC_SET;
             _WMI.data.a1 = (uint)MyWmiBase.set_code.SET_GPIO_SET_FAN_SPEED;
-            _WMI.data.a2 = (uint)CPU_Temp_speed;
-            _WMI.data.a3 = (uint)GPU_Temp_speed;
-            _WMI.data.a4 = (uint)SYS_Temp_speed;
+            _WMI.data.a2 = CPU_Temp_speed;
+            _WMI.data.a3 = GPU_Temp_speed;
+            _WMI.data.a4 = SYS_Temp_speed;
 
             MyDebug.show(String.Format("New CPU speed = {0}", CPU_Temp_speed));
             MyDebug.show(String.Format("New GPU speed = {0}", GPU_Temp_speed));
@@ -1339,9 +1331,9 @@ namespace ControlCenterDaemon
                 // With a Type-C adapter the current plan is left as it is.
                 if (IsTypeCAdapterIn == false)
                 {
-                    UInt32 temp_pp = GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN);
+                    UInt32 planIndex = GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN);
                     // Unknown stored values fall back to Audio.
-                    switch (temp_pp)
+                    switch (planIndex)
                     {
                         case (uint)CC_Define.POWER_PLAN_INDEX.AUDIO: //2
                             power_audio_click_func();

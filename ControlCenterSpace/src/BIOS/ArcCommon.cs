@@ -29,7 +29,7 @@ namespace ControlCenterSpace.BIOS
         {
             // Spans of π or more need the large-arc flag, because without it WPF picks the shorter
             // of the two arcs between the same endpoints.
-            bool isLargeArc = Math.Abs(a_start - a_end) >= Math.PI ? true : false;
+            bool isLargeArc = Math.Abs(a_start - a_end) >= Math.PI;
             double angle_init = -Math.PI / 2;
             Point start_point = center + new Vector(Math.Cos(a_end + angle_init), Math.Sin(a_end + angle_init)) * r;
             Point end_point = center + new Vector(Math.Cos(a_start + angle_init), Math.Sin(a_start + angle_init)) * r;

@@ -68,7 +68,7 @@ namespace ControlCenterSpace.BIOS
             }
             catch (Exception failt)
             {
-                MyDebug.show(string.Format("Error: Please check DLL. ({0})", failt.Message.ToString()));
+                MyDebug.show(string.Format("Error: Please check DLL. ({0})", failt.Message));
                 return false;
             }
 

@@ -74,8 +74,8 @@ namespace ControlCenterSpace.BIOS
         {
             switch (mode)
             {
-                case 0: broadcast(FUNC_HOTKEY_HIGHPERFORMANCE_MODE); break;
-                case 1: broadcast(FUNC_HOTKEY_GAMING_MODE); break;
+                case (uint)CC_Define.POWER_PLAN_INDEX.H: broadcast(FUNC_HOTKEY_HIGHPERFORMANCE_MODE); break;
+                case (uint)CC_Define.POWER_PLAN_INDEX.GAMING: broadcast(FUNC_HOTKEY_GAMING_MODE); break;
                 default: broadcast(FUNC_HOTKEY_OFFICE_MODE); break;
             }
         }
