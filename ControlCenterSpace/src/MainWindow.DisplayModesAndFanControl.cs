@@ -5,6 +5,8 @@ using System.ServiceProcess;
 using System.Diagnostics;
 using System.Windows.Markup;
 using System.Windows.Threading;
+using ControlCenterSpace.BIOS;
+using ControlCenterSpace.LEDInterface;
 
 
 
@@ -45,7 +47,7 @@ namespace ControlCenterSpace
         private void hybrid_mode_OnClick(object sender, RoutedEventArgs e)
         {
             GetDisplayStatus();
-            if (DisplayStatus == 1)
+            if (DisplayStatus == (uint)GM_TABLE.DISPLAY_STATE_V2.HYBRID)
             {
                 //Already set to Ms hybrid mode
                 return;
@@ -58,7 +60,7 @@ namespace ControlCenterSpace
             // restart to reach hybrid; from UMA the switch applies at once through SetHybridMode.
             if (IsNewVGAMode == false)
             {
-                if (InitDisplayStatus == 2)
+                if (InitDisplayStatus == (uint)GM_TABLE.DISPLAY_STATE_V2.DISCRETE)
                 {
                     if (ShowCPUSwtichMessage_Restart() == true)
                     {
@@ -68,7 +70,7 @@ namespace ControlCenterSpace
                     else
                     {
                         //User choose cancel, change back UI to discrete.
-                        if (DisplayStatus == 2)
+                        if (DisplayStatus == (uint)GM_TABLE.DISPLAY_STATE_V2.DISCRETE)
                             SetDiscreteModeUI();
                     }
                 }
@@ -82,15 +84,15 @@ namespace ControlCenterSpace
                 // In the new VGA mode every change is a firmware write followed by a restart.
                 if (ShowCPUSwtichMessage_Restart() == true)
                 {
-                    SetDisplayControl(1);
+                    SetDisplayControl((uint)MyWmiBase.Display_Ctrl.MSHybrid);
                     ForceSystemReboot();
                 }
                 else
                 {
                     //User choose cancel, change back UI to orginal mode.
-                    if (DisplayStatus == 2)
+                    if (DisplayStatus == (uint)GM_TABLE.DISPLAY_STATE_V2.DISCRETE)
                         SetDiscreteModeUI();
-                    else if (DisplayStatus == 3)
+                    else if (DisplayStatus == (uint)GM_TABLE.DISPLAY_STATE_V2.UMA)
                         SetUMAModeUI();
                 }
             }
@@ -103,7 +105,7 @@ namespace ControlCenterSpace
             MyDebug.show(string.Format("DisplayStatus = {0}", DisplayStatus));
 
             //From UMA turn to Hybrid mode
-            if (DisplayStatus == 3)
+            if (DisplayStatus == (uint)GM_TABLE.DISPLAY_STATE_V2.UMA)
             {
                 // false re-enables the device here, and true disables it in uma_mode_OnClick.
                 _GPU.SwitchDevice(false);   //Enable GPU First
@@ -111,7 +113,7 @@ namespace ControlCenterSpace
             }
 
             //Set Display control to Hybrid mode
-            SetDisplayControl(1);         //Set Hybrid Mode
+            SetDisplayControl((uint)MyWmiBase.Display_Ctrl.MSHybrid);         //Set Hybrid Mode
         }
 
         private void SetHybridModeUI()
@@ -139,7 +141,7 @@ namespace ControlCenterSpace
         private void uma_mode_OnClick(object sender, RoutedEventArgs e)
         {
             GetDisplayStatus();
-            if (DisplayStatus == 3)
+            if (DisplayStatus == (uint)GM_TABLE.DISPLAY_STATE_V2.UMA)
             {
                 //Already set to UMA mode
                 return;
@@ -147,7 +149,7 @@ namespace ControlCenterSpace
 
             // While an external display is reported on HDMI, UMA is refused before any state or UI
             // changes.
-            if (HDMIStatus == 1)
+            if (HDMIStatus == (uint)GM_TABLE.HDMI_STATE.CONNECT)
             {
                 //show message
                 ShowCPUSwtichMessage(MessageType.HDMI);
@@ -158,7 +160,7 @@ namespace ControlCenterSpace
             {
                 // A machine that started in discrete mode cannot go straight to UMA; the user is
                 // told to pick hybrid first.
-                if (InitDisplayStatus == 2)
+                if (InitDisplayStatus == (uint)GM_TABLE.DISPLAY_STATE_V2.DISCRETE)
                 {
                     ShowCPUSwtichMessage(MessageType.DiscreteToUMA);
                     return;
@@ -186,9 +188,9 @@ namespace ControlCenterSpace
                 else
                 {
                     //User choose cancel, change back UI to orginal mode.
-                    if (DisplayStatus == 2)
+                    if (DisplayStatus == (uint)GM_TABLE.DISPLAY_STATE_V2.DISCRETE)
                         SetDiscreteModeUI();
-                    else if (DisplayStatus == 1)
+                    else if (DisplayStatus == (uint)GM_TABLE.DISPLAY_STATE_V2.HYBRID)
                         SetHybridModeUI();
                 }
             }
@@ -223,7 +225,7 @@ namespace ControlCenterSpace
             GetHSRStauts();
             // HSR value 2 is the 240 mode and 1 is the 120 mode, matching what SetHSRStatus
             // writes.
-            if (HSRStatus == 2)
+            if (HSRStatus == (uint)GM_TABLE.HSR_STATUS.STATUS_240Hz)
             {
                 //Already set to 240 mode
                 return;
@@ -297,10 +299,10 @@ namespace ControlCenterSpace
             // request.
             _WMI.data.clear();
 
-            // a0 selects read (0xFA00) or write (0xFB00), and a1 selects the item: 0x0202 adapter,
-            // 0x0203 display, 0x0204 HSR, 0x0205 fan.
-            _WMI.data.a0 = 0xFA00;//Read
-            _WMI.data.a1 = 0x0203;//sterategy
+            // a0 selects read (GMWBC_GET) or write (GMWBC_SET), and a1 selects the item: 0x0202
+            // adapter, 0x0203 display, 0x0204 HSR, 0x0205 fan.
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_GET;//Read
+            _WMI.data.a1 = (uint)MyWmiBase.get_code.CTRL_CURRENT_DISPLAY_STATUS_SC_MODE;//sterategy
             if (_WMI.ACPIPerformSMI() == false)
             {
                 //Read  failed
@@ -321,8 +323,8 @@ namespace ControlCenterSpace
         private void SetDisplayControl(UInt32 DSPMode)
         {
             _WMI.data.clear();
-            _WMI.data.a0 = 0xFB00;//Write
-            _WMI.data.a1 = 0x0203;//sterategy
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_SET;//Write
+            _WMI.data.a1 = (uint)MyWmiBase.set_code.CTRL_CURRENT_DISPLAY_STATUS_SC_MODE;//sterategy
             _WMI.data.a2 = DSPMode;
             MyDebug.show(string.Format("Set Current display mode to {0}", _WMI.data.a2));
             _WMI.ACPIPerformSMI();
@@ -335,8 +337,8 @@ namespace ControlCenterSpace
         {
             _WMI.data.clear();
 
-            _WMI.data.a0 = 0xFA00;//Read
-            _WMI.data.a1 = 0x0202;//sterategy
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_GET;//Read
+            _WMI.data.a1 = (uint)MyWmiBase.get_code.GET_HARDWARE_INFO;//sterategy
             if (_WMI.ACPIPerformSMI() == false)
             {
                 //Read  failed
@@ -357,7 +359,7 @@ namespace ControlCenterSpace
         {
             _WMI.data.clear();
 
-            _WMI.data.a0 = 0xFA00;//Read
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_GET;//Read
             _WMI.data.a1 = 0x0204;//sterategy
             if (_WMI.ACPIPerformSMI() == false)
             {
@@ -375,7 +377,7 @@ namespace ControlCenterSpace
         private void SetHSRStatus(UInt32 Data)
         {
             _WMI.data.clear();
-            _WMI.data.a0 = 0xFB00;//Write
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_SET;//Write
             _WMI.data.a1 = 0x0204;//sterategy
             _WMI.data.a2 = Data;
             MyDebug.show(string.Format("Set HSR mode to {0}", _WMI.data.a2));
@@ -387,9 +389,9 @@ namespace ControlCenterSpace
         public void ShowCPUSwtichMessage(MessageType MsgType)
         {
             string _Message = string.Empty;
-            // Registry slot 13 holds the UI language. Any language not listed falls to English. A
+            // Registry slot SYSTEM_LANGUAGE holds the UI language. Any language not listed falls to English. A
             // message type with no case leaves the text empty, and the box is still shown.
-            switch (GMRegisty.GetRegistry((byte)13))
+            switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE))
             {
                 case GMCONST.ZH_CN:
                     switch (MsgType)
@@ -518,7 +520,7 @@ namespace ControlCenterSpace
         public bool ShowCPUSwtichMessage_Restart()
         {
             string _Message = string.Empty;
-            switch (GMRegisty.GetRegistry((byte)13))
+            switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE))
             {
                 case GMCONST.ZH_CN:
                     _Message = "您必须要重新启动系统才能使配置更改生效，请确认是否重启？";
@@ -548,7 +550,7 @@ namespace ControlCenterSpace
         public bool ShowEnabledUserFan_Warning()
         {
             string _Message = string.Empty;
-            switch (GMRegisty.GetRegistry((byte)13))
+            switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE))
             {
                 case GMCONST.ZH_CN:
                     _Message = "开启自定义风扇可能会引起其他问题。是否确定开启?";
@@ -592,14 +594,14 @@ namespace ControlCenterSpace
         public void SetInitialFanControl()
         {
             Int32 _Fan_Select = 0;
-            // Registry slot 16 holds the user-fan on/off flag and slot 17 holds the selected curve
-            // slot.
-            IsUserFanEnabled = Convert.ToBoolean(GMRegisty.GetRegistry((byte)16));
+            // Registry slot FANCONTROL_STATUS holds the user-fan on/off flag and slot
+            // FANCONTROL_SELECT holds the selected curve slot.
+            IsUserFanEnabled = Convert.ToBoolean(GMRegisty.GetRegistry(GMRegisty.REG_MAIN.FANCONTROL_STATUS));
 
             //Auto control fan at startup
             if (IsUserFanEnabled == true)
             {
-                _Fan_Select = (Int32)GMRegisty.GetRegistry((byte)17);
+                _Fan_Select = (Int32)GMRegisty.GetRegistry(GMRegisty.REG_MAIN.FANCONTROL_SELECT);
 
                 string myFanData = GMRegisty.GetUserFanFromRegistry((byte)_Fan_Select);
                 MyDebug.show(string.Format("SetInitialFanControl myFanData = {0}", myFanData));
@@ -775,8 +777,8 @@ namespace ControlCenterSpace
         {
             MyDebug.show("+++++ SetFanSpeedWMI +++++");
             _WMI.data.clear();
-            _WMI.data.a0 = 0xFB00;//Write
-            _WMI.data.a1 = 0x0205;//sterategy
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_SET;//Write
+            _WMI.data.a1 = (uint)MyWmiBase.set_code.SET_GPIO_SET_FAN_SPEED;//sterategy
 
             _WMI.data.a2 = CPU_Temp_speed; //Temp CPU Speed
             _WMI.data.a3 = GPU_Temp_speed; //TempGPU speed
@@ -794,7 +796,7 @@ namespace ControlCenterSpace
 
         private void Combo_UserFanMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ShowUserDefineFan((byte)combo_UserFanMode.SelectedIndex, (byte)(0));
+            ShowUserDefineFan((byte)combo_UserFanMode.SelectedIndex, 0);
             // Choosing a slot other than the saved active one turns user fan control off. The fan
             // type resets to CPU (index 0) on every mode change.
             if (combo_UserFanMode.SelectedIndex != GMRegisty.GetRegistry(GMRegisty.REG_MAIN.FANCONTROL_SELECT))
@@ -877,7 +879,7 @@ namespace ControlCenterSpace
         public void GetDefaultFanData()
         {
             _WMI.data.clear();
-            _WMI.data.a0 = 0xFA00;   //Read
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_GET;   //Read
             _WMI.data.a1 = 0x0205;   //sterategy
 
             if (_WMI.ACPIPerformSMI() == false)
@@ -890,16 +892,16 @@ namespace ControlCenterSpace
             // An unknown id falls back to the first table.
             switch (_WMI.data.a2)
             {
-                case 1:
+                case (uint)UserFanList.NLXB:
                     Default_Fan = NLXB_default_Fan;
                     break;
-                case 2:
+                case (uint)UserFanList.NLZD:
                     Default_Fan = NLZD_default_Fan;
                     break;
-                case 3:
+                case (uint)UserFanList.NLZE:
                     Default_Fan = NLZE_default_Fan;
                     break;
-                case 4:
+                case (uint)UserFanList.NLY:
                     Default_Fan = NLY_default_Fan;
                     Default_Fan_SYS = NLY_default_Fan_sys;
                     break;

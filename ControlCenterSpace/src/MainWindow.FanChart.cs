@@ -11,6 +11,7 @@ using System.Windows.Threading;
 using System.Windows.Interop;
 using System.Management;
 using System.ServiceProcess;
+using ControlCenterSpace.BIOS;
 
 namespace ControlCenterSpace
 {
@@ -67,9 +68,9 @@ namespace ControlCenterSpace
             // Canvas Y grows downward, so 210 is the bottom of the chart and the Y axis runs up to
             // 0.
             mainX.X1 = Coordinate_LeftButtom_X;
-            mainX.Y1 = 210;
-            mainX.X2 = 240;
-            mainX.Y2 = 210;
+            mainX.Y1 = Coordinate_LeftButtom_Y;
+            mainX.X2 = Coordinate_RightButtom_X;
+            mainX.Y2 = Coordinate_LeftButtom_Y;
 
             chartCanvas.Children.Add(mainX);
 
@@ -79,9 +80,9 @@ namespace ControlCenterSpace
             mainY.Stroke = Brushes.Orange;
 
             mainY.X1 = Coordinate_LeftButtom_X;
-            mainY.Y1 = 210;
+            mainY.Y1 = Coordinate_LeftButtom_Y;
             mainY.X2 = Coordinate_LeftButtom_X;
-            mainY.Y2 = 0;
+            mainY.Y2 = Coordinate_LeftTop_Y;
 
             chartCanvas.Children.Add(mainY);
         }
@@ -95,14 +96,14 @@ namespace ControlCenterSpace
                 xScale.StrokeThickness = 4;
                 xScale.Stroke = new SolidColorBrush(Color.FromRgb(91, 91, 91));
                 xScale.X1 = Coordinate_LeftButtom_X + (i * EachApart_pixel);
-                xScale.Y1 = 210;
+                xScale.Y1 = Coordinate_LeftButtom_Y;
                 xScale.X2 = xScale.X1;
                 xScale.Y2 = 10;
                 chartCanvas.Children.Add(xScale);
 
                 Line yScale = new Line();
-                yScale.X1 = 30;
-                yScale.Y1 = 210 - (i * EachApart_pixel);
+                yScale.X1 = Coordinate_LeftButtom_X;
+                yScale.Y1 = Coordinate_LeftButtom_Y - (i * EachApart_pixel);
                 yScale.X2 = 230;
                 yScale.Y2 = yScale.Y1;
                 yScale.StrokeEndLineCap = System.Windows.Media.PenLineCap.Triangle;
@@ -132,7 +133,7 @@ namespace ControlCenterSpace
                 yText.Foreground = Brushes.White;
                 yText.Text = String.Format("{0}%", ((parameter * i).ToString()));
                 Canvas.SetLeft(yText, (-2));
-                Canvas.SetTop(yText, (210 - i * EachApart_pixel - 6));
+                Canvas.SetTop(yText, (Coordinate_LeftButtom_Y - i * EachApart_pixel - 6));
 
                 chartCanvas.Children.Add(xText);
                 chartCanvas.Children.Add(yText);
@@ -149,7 +150,7 @@ namespace ControlCenterSpace
                 // Maps percent to canvas Y, with 0% at the axis (210) and 2 pixels per percent.
                 // For example, 40% gives Y=130 and 100% gives Y=10. The array must hold at least 8
                 // values.
-                FanPercent[i] = (210 - (DataFanPercent[i] * 2));
+                FanPercent[i] = (Coordinate_LeftButtom_Y - (DataFanPercent[i] * 2));
                 dataPoints.Add(new Point(nodePoint[i], FanPercent[i]));
             }
 
@@ -393,14 +394,14 @@ namespace ControlCenterSpace
             {
                 // Integer division drops the remainder before scaling. For example, 43/5 = 8 and
                 // 44/5 = 8, so both values give the same limit.
-                Default_CPU_Fan_Y[i] = 210 - ((Convert.ToInt32(LastCPUFanData[i]) / 5) * ScaleToMargin);
+                Default_CPU_Fan_Y[i] = Coordinate_LeftButtom_Y - ((Convert.ToInt32(LastCPUFanData[i]) / 5) * ScaleToMargin);
             }
 
             //GPU
             string[] LastGPUFanData = TmpFanData[1].Split(charsToTrimComma);
             for (int i = 0; i < LastCPUFanData.Length; i++)
             {
-                Default_GPU_Fan_Y[i] = 210 - ((Convert.ToInt32(LastGPUFanData[i]) / 5) * ScaleToMargin); 
+                Default_GPU_Fan_Y[i] = Coordinate_LeftButtom_Y - ((Convert.ToInt32(LastGPUFanData[i]) / 5) * ScaleToMargin); 
             }
         }
 
@@ -416,7 +417,7 @@ namespace ControlCenterSpace
             MyDebug.show(string.Format("SYSFanData.Length = {0}", LastFanData.Length));
             for (int i = 0; i < LastFanData.Length; i++)
             {
-                Default_SYS_Fan_Y[i] = 210 - ((Convert.ToInt32(LastFanData[i]) / 5) * ScaleToMargin);
+                Default_SYS_Fan_Y[i] = Coordinate_LeftButtom_Y - ((Convert.ToInt32(LastFanData[i]) / 5) * ScaleToMargin);
             }
         }
 
@@ -433,7 +434,7 @@ namespace ControlCenterSpace
                     {
                         // Inverse of the DrawPoint mapping: Y=130 gives (210-130)/2 = 40. The cast
                         // truncates, so a dragged Y of 131 is saved as 39.
-                        FanDataStr += String.Format("{0}", (int)((210 - dataPoints_CPU[i].Y) / 2));
+                        FanDataStr += String.Format("{0}", (int)((Coordinate_LeftButtom_Y - dataPoints_CPU[i].Y) / 2));
                         // Separators go between values only, judged against CPUFanPercent.Length.
                         // The separator characters must match the ones the parsing methods split
                         // on.
@@ -471,7 +472,7 @@ namespace ControlCenterSpace
                     //GPU
                     for (int i = 0; i < dataPoints_CPU.Count; i++)
                     {
-                        FanDataStr += String.Format("{0}", (int)((210 - dataPoints_CPU[i].Y) / 2));
+                        FanDataStr += String.Format("{0}", (int)((Coordinate_LeftButtom_Y - dataPoints_CPU[i].Y) / 2));
                         if (i + 1 != CPUFanPercent.Length)
                         {
                             FanDataStr += charsToTrimComma[0];
@@ -484,7 +485,7 @@ namespace ControlCenterSpace
                 //SYS
                 for (int i = 0; i < dataPoints_CPU.Count; i++)
                 {
-                     FanDataStr += String.Format("{0}", (int)((210 - dataPoints_CPU[i].Y) / 2));
+                     FanDataStr += String.Format("{0}", (int)((Coordinate_LeftButtom_Y - dataPoints_CPU[i].Y) / 2));
                     if (i + 1 != CPUFanPercent.Length)
                     {
                         FanDataStr += charsToTrimComma[0];
@@ -517,12 +518,12 @@ namespace ControlCenterSpace
                     // saved.
                     SaveCombineFanDataToStr((byte)combo_UserFanMode.SelectedIndex);
                     Fan_control_status = 1;
-                    GMRegisty.SetRegistry(EC_REG.FAN_CONTROL_MODE, (uint)(byte)combo_UserFanMode.SelectedIndex);
+                    GMRegisty.SetRegistry(EC_REG.FAN_CONTROL_MODE, (byte)combo_UserFanMode.SelectedIndex);
                     IsUserFanEnabled = true;
                     InitFanValue();
                     SetFanControlStatus(Fan_control_status);
                     SetFanContorlCheckImage(Fan_control_status);
-                    GMRegisty.SetRegistry(EC_REG.FAN_CONTROL_STS, (uint)(byte)Fan_control_status);
+                    GMRegisty.SetRegistry(EC_REG.FAN_CONTROL_STS, (byte)Fan_control_status);
                     String MyFanData = GMRegisty.GetUserFanFromRegistry((byte)GMRegisty.GetRegistry(EC_REG.FAN_CONTROL_MODE));
                     MyDebug.show(string.Format("myFanData = {0}", MyFanData));
                     ParsingUserFanData(MyFanData);
@@ -562,9 +563,8 @@ namespace ControlCenterSpace
         public int GetFanControlStatus()
         {
             _WMI.data.clear();
-            // 0xFA00
-            _WMI.data.a0 = 64000;
-            _WMI.data.a1 = 518;
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_GET;
+            _WMI.data.a1 = (uint)MyWmiBase.get_code.GET_THERMAL_TABLE_DEFAULT;
 
             if (!_WMI.ACPIPerformSMI())
             {
@@ -579,8 +579,7 @@ namespace ControlCenterSpace
         public void SetFanControlStatus(int status)
         {
             _WMI.data.clear();
-            // 0xFB00
-            _WMI.data.a0 = 64256;
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_SET;
             _WMI.data.a1 = 518;
 
             // enable/disable
@@ -596,9 +595,8 @@ namespace ControlCenterSpace
             System.Threading.Thread.Sleep(100);
             _WMI.data.clear();
 
-            // 0xFA00
-            _WMI.data.a0 = 64000;
-            _WMI.data.a1 = 518;
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_GET;
+            _WMI.data.a1 = (uint)MyWmiBase.get_code.GET_THERMAL_TABLE_DEFAULT;
 
             // A failed call is reported as disconnected.
             if (!_WMI.ACPIPerformSMI())

@@ -223,9 +223,9 @@ namespace ControlCenterSpace{
                     led_trunk.IsChecked = true;
                 }
             }
-            // a0 is read back after the MODELSKUID query; 262 is the inclusive lower bound for the
-            // new power mode.
-            if (_WMI.data.a0 >= 262)
+            // a0 is read back after the MODELSKUID query; SUPPORT_PLATFORM_POWER_MODE is the
+            // inclusive lower bound for the new power mode.
+            if (_WMI.data.a0 >= (uint)BIOS.MyWmiBase.support_status.SUPPORT_PLATFORM_POWER_MODE)
             {
                 IsNewPowerMode = true;
             }
@@ -233,9 +233,9 @@ namespace ControlCenterSpace{
             {
                 IsNewPowerMode = false;
             }
-            // For a returned a0 of 512 or more, the fan data is set up, fetched and then parsed in
-            // this order; the parse steps read Default_Fan and Default_Fan_SYS.
-            if (_WMI.data.a0 >= 512)
+            // For a returned a0 of SUPPORT_NEW_USER_FAN or more, the fan data is set up, fetched and
+            // then parsed in this order; the parse steps read Default_Fan and Default_Fan_SYS.
+            if (_WMI.data.a0 >= (uint)BIOS.MyWmiBase.support_status.SUPPORT_NEW_USER_FAN)
             {
                 User_Define_Fan.Visibility = Visibility.Visible;
                 SetInitialFanControl();
@@ -253,7 +253,7 @@ namespace ControlCenterSpace{
                 }
             }
             // This runs after the fan block, so on Veldabex units the fan tab is hidden even when
-            // the 512 check has just shown it.
+            // the SUPPORT_NEW_USER_FAN check has just shown it.
             if (IsVeldabexUnit) {
                 User_Define_Fan.Visibility = Visibility.Hidden;
                 sep3.Visibility = Visibility.Hidden;
@@ -289,7 +289,7 @@ namespace ControlCenterSpace{
             _WMI.data.a1 = (uint)BIOS.MyWmiBase.PARA_SYSTEMCTRL_ID.BOARD_BIT;
             if (_WMI.ACPIPerformSMI())
             {
-                if (_WMI.data.a4 == 0x00000002u)
+                if (_WMI.data.a4 == (uint)BIOS.MyWmiBase.Display_Control.Display_HSR)
                 {
                     IsSupportHSR = true;
                 }
@@ -297,7 +297,7 @@ namespace ControlCenterSpace{
                 {
                     IsSupportHSR = false;
                 }
-                if(_WMI.data.a6 == 0x00000002u)
+                if(_WMI.data.a6 == (uint)BIOS.MyWmiBase.Display_Control.Display_DDS)
                 {
                     IsSupportDDS = true;
                 }
@@ -318,14 +318,14 @@ namespace ControlCenterSpace{
         /// </summary>
         public void SetDefaultRegistry()
         {
-            GMRegisty.SetRegistryStr((byte)0, LED_Gaming);
-            GMRegisty.SetRegistryStr((byte)1, LED_HighPerformance);
-            GMRegisty.SetRegistryStr((byte)2, LED_Audio);
-            GMRegisty.SetRegistryStr((byte)3, LED_Custom);
-            GMRegisty.SetRegistry((byte)(GMRegisty.REG_MAIN.POWER_STATUS), 1);
-            GMRegisty.SetRegistry((byte)(GMRegisty.REG_MAIN.FAN_POLICY), 0);
-            GMRegisty.SetRegistry((byte)(GMRegisty.REG_MAIN.LED_POLICY), 0);
-            GMRegisty.SetRegistry((byte)(GMRegisty.REG_MAIN.POWERPLAN_ORIG), 0);
+            GMRegisty.SetRegistryStr((byte)GMRegisty.REG_LED_MODULE.GAME, LED_Gaming);
+            GMRegisty.SetRegistryStr((byte)GMRegisty.REG_LED_MODULE.PERF, LED_HighPerformance);
+            GMRegisty.SetRegistryStr((byte)GMRegisty.REG_LED_MODULE.AUDIO, LED_Audio);
+            GMRegisty.SetRegistryStr((byte)GMRegisty.REG_LED_MODULE.CUSTOM, LED_Custom);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWER_STATUS, 1);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.FAN_POLICY, 0);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.LED_POLICY, 0);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN_ORIG, 0);
         }
 
         /// <summary>
@@ -420,13 +420,13 @@ namespace ControlCenterSpace{
                         MyDebug.show(string.Format("Brightness value={0}", evBytes[0]));
                         MyDebug.show(string.Format("IsKeyboardEvent = {0}", IsKeyboardEvent));
                         if (!IsNonKeyboardLED) {
-                            bool tmp_key = true;
+                            bool IsBacklightEvent = true;
                             for (int i = 0; i < 5; i++) {
                                 if (evBytes[i + 4] != 0) {
-                                    tmp_key = false;
+                                    IsBacklightEvent = false;
                                 }
                             }
-                            if (tmp_key && IsKeyboardEvent && !LockLEDCotrol)
+                            if (IsBacklightEvent && IsKeyboardEvent && !LockLEDCotrol)
                             {
                                 MyDebug.show("==================== Adjust keyboard backlight with event ====================");
                                 m_special_func.func_backlight(evBytes[0]);
@@ -519,7 +519,7 @@ namespace ControlCenterSpace{
                             // the event acknowledged with SetEventStatus(2, 1).
                             if ((false == IsOnDCMode) && (false == IsTypeCAdapterIn))
                             {
-                                UInt32 current_power_mode = GMRegisty.GetRegistry((byte)GMRegisty.REG_MAIN.POWERPLAN);
+                                UInt32 current_power_mode = GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN);
                                 MyDebug.show(string.Format("Old CurrentMode = {0}", current_power_mode));
 
                                 // The value counts down and wraps from 0 to 2: 2 becomes 1, 1
@@ -741,21 +741,21 @@ namespace ControlCenterSpace{
                 Point pos1 = Mouse.GetPosition(test_color_input);
                 // Width/4 is used as the cell size on both axes, so the swatch is read as a 4x2
                 // grid of square cells. Example: Width 200 gives a cell of 50, and a click at
-                // (120, 60) gives x = 2 and y = 1, so index 6, which is (255, 255, 0).
-                double iw4 = test_color_input.Width / 4.0f;
-                int int_x = (int)(pos1.X / iw4);
-                int int_y = (int)(pos1.Y / iw4);
-                // The clamps keep clicks outside the swatch on the edge cells, so tmpidx stays
+                // (120, 60) gives column 2 and row 1, so index 6, which is (255, 255, 0).
+                double cellSize = test_color_input.Width / 4.0f;
+                int column = (int)(pos1.X / cellSize);
+                int row = (int)(pos1.Y / cellSize);
+                // The clamps keep clicks outside the swatch on the edge cells, so colorIndex stays
                 // within 0..7.
-                if (int_x < 0)
-                    int_x = 0;
-                if (int_y < 0)
-                    int_y = 0;
-                if (int_x > 3)
-                    int_x = 3;
-                if (int_y > 1)
-                    int_y = 1;
-                int tmpidx = int_y * 4 + int_x;
+                if (column < 0)
+                    column = 0;
+                if (row < 0)
+                    row = 0;
+                if (column > 3)
+                    column = 3;
+                if (row > 1)
+                    row = 1;
+                int colorIndex = row * 4 + column;
                 // Each FromArgb(r, g, b) here has alpha 255, and the order must match the swatch
                 // image.
                 System.Drawing.Color[] system_color_4 = new System.Drawing.Color[]
@@ -769,49 +769,49 @@ namespace ControlCenterSpace{
                     System.Drawing.Color.FromArgb(255, 255, 0),
                     System.Drawing.Color.FromArgb(255, 255, 255)
                 };
-                System.Drawing.Color tmpc = system_color_4[tmpidx];
-                Brush tmpb = new SolidColorBrush()
+                System.Drawing.Color color = system_color_4[colorIndex];
+                Brush brush = new SolidColorBrush()
                 {
                     Color = new System.Windows.Media.Color()
                     {
-                        R = tmpc.R,
-                        G = tmpc.G,
-                        B = tmpc.B,
-                        A = tmpc.A
+                        R = color.R,
+                        G = color.G,
+                        B = color.B,
+                        A = color.A
                     }
                 };
-                MyDebug.show(string.Format("p1: ({0:0},{1:0}) R{2}-G{3}-B{4}", pos1.X, pos1.Y, tmpc.R, tmpc.G, tmpc.B));
+                MyDebug.show(string.Format("p1: ({0:0},{1:0}) R{2}-G{3}-B{4}", pos1.X, pos1.Y, color.R, color.G, color.B));
                 // These checks are not exclusive. With several zones or select-all checked, each
                 // gets the colour, and the last one, TRUNK, ends up as LED_cur_index.
                 if ((true == led1.IsChecked) || (true == LED_select_all.IsChecked))
                 {
-                    set_LED(led1, tmpb);
+                    set_LED(led1, brush);
                     m_pick_pixel_all.LED_cur_index = MY_DATA_LED_GROUP.REG_LED_NO.LED1;
-                    m_pick_pixel_all.LED_cur.color = tmpc;
+                    m_pick_pixel_all.LED_cur.color = color;
                 }
                 if ((true == led2.IsChecked) || (true == LED_select_all.IsChecked))
                 {
-                    set_LED(led2, tmpb);
+                    set_LED(led2, brush);
                     m_pick_pixel_all.LED_cur_index = MY_DATA_LED_GROUP.REG_LED_NO.LED2;
-                    m_pick_pixel_all.LED_cur.color = tmpc;
+                    m_pick_pixel_all.LED_cur.color = color;
                 }
                 if ((true == led3.IsChecked) || (true == LED_select_all.IsChecked))
                 {
-                    set_LED(led3, tmpb);
+                    set_LED(led3, brush);
                     m_pick_pixel_all.LED_cur_index = MY_DATA_LED_GROUP.REG_LED_NO.LED3;
-                    m_pick_pixel_all.LED_cur.color = tmpc;
+                    m_pick_pixel_all.LED_cur.color = color;
                 }
                 if ((true == led_logo.IsChecked) || (true == LED_select_all.IsChecked))
                 {
-                    set_LED(led_logo, tmpb);
+                    set_LED(led_logo, brush);
                     m_pick_pixel_all.LED_cur_index = MY_DATA_LED_GROUP.REG_LED_NO.LOGO;
-                    m_pick_pixel_all.LED_cur.color = tmpc;
+                    m_pick_pixel_all.LED_cur.color = color;
                 }
                 if ((true == led_trunk.IsChecked) || (true == LED_select_all.IsChecked))
                 {
-                    set_LED(led_trunk, tmpb);
+                    set_LED(led_trunk, brush);
                     m_pick_pixel_all.LED_cur_index = MY_DATA_LED_GROUP.REG_LED_NO.TRUNK;
-                    m_pick_pixel_all.LED_cur.color = tmpc;
+                    m_pick_pixel_all.LED_cur.color = color;
                 }
                 // The timer is created once so timer_pick_Tick is attached only once.
                 if (null == timer_pick)
@@ -869,14 +869,10 @@ namespace ControlCenterSpace{
         }
         else if (TabSel.SelectedItem.Equals(User_Define_Fan))
         {
-            int temp = 0;
-            int temp1 = 0;
             //cpu
-            temp = (int)GMRegisty.GetRegistry((byte)GMRegisty.REG_MAIN.CPU_CONTROL);
-            SetFanContorlCheckImage(temp);
+            SetFanContorlCheckImage((int)GMRegisty.GetRegistry(GMRegisty.REG_MAIN.CPU_CONTROL));
             //user type
-            temp1 = (int)GMRegisty.GetRegistry((byte)GMRegisty.REG_MAIN.FAN_CONTROL_TYPE);
-            ShowUserDefineFan((byte)temp1, 0);
+            ShowUserDefineFan((byte)GMRegisty.GetRegistry(GMRegisty.REG_MAIN.FAN_CONTROL_TYPE), 0);
         }
         MyDebug.show("--- TabSel_SelectionChanged ---");
     }

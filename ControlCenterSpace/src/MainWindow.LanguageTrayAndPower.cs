@@ -90,17 +90,17 @@ namespace ControlCenterSpace {
                 System.Windows.Media.FontFamily _Fonts = null;
                 System.Windows.Media.FontFamily _Fonts3 = null;
 
-                string folder1 = GMRegisty.GetInstallLocation();
-                string folderPath = folder1 + @"font\";
-                if ((folder1 != "") && System.IO.Directory.Exists(folder1) && System.IO.Directory.Exists(folderPath)) {
-                    string have_slash = "file:///" + folderPath.Replace(@"\", @"/");
-                    _Fonts3 = new System.Windows.Media.FontFamily(have_slash + "#Jura");
+                string installFolder = GMRegisty.GetInstallLocation();
+                string folderPath = installFolder + @"font\";
+                if ((installFolder != "") && System.IO.Directory.Exists(installFolder) && System.IO.Directory.Exists(folderPath)) {
+                    string fontFolderUri = "file:///" + folderPath.Replace(@"\", @"/");
+                    _Fonts3 = new System.Windows.Media.FontFamily(fontFolderUri + "#Jura");
                     _Fonts = _Fonts3;
                     if (BIOS.MyMultiLanguage.m_Lang2 == BIOS.MyMultiLanguage.MyCountry.C_CHINESE_PRC) {
-                        _Fonts = new System.Windows.Media.FontFamily(have_slash + "#Jura,Microsoft YaHei UI");
+                        _Fonts = new System.Windows.Media.FontFamily(fontFolderUri + "#Jura,Microsoft YaHei UI");
                     }
 
-                    azonix_track.FontFamily = new System.Windows.Media.FontFamily(have_slash + "#Azonix");
+                    azonix_track.FontFamily = new System.Windows.Media.FontFamily(fontFolderUri + "#Azonix");
                     Label_CPU_Frequency.FontFamily = _Fonts3;
 
                     page1_system.FontFamily = _Fonts;
@@ -165,8 +165,7 @@ namespace ControlCenterSpace {
             MyDebug.show("LoadLanguage++");
             BIOS.MyMultiLanguage.Init();
             try {
-                System.Windows.ResourceDictionary dict = null;
-                dict = System.Windows.Application.LoadComponent(new System.Uri(BIOS.MyMultiLanguage.m_LangPath, System.UriKind.Relative)) as System.Windows.ResourceDictionary;
+                System.Windows.ResourceDictionary dict = System.Windows.Application.LoadComponent(new System.Uri(BIOS.MyMultiLanguage.m_LangPath, System.UriKind.Relative)) as System.Windows.ResourceDictionary;
                 if (dict != null) {
                     if (Resources.MergedDictionaries.Count > 0) {
                         Resources.MergedDictionaries.Clear();
@@ -250,25 +249,25 @@ namespace ControlCenterSpace {
 
             switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE)) {
                 //CN
-                case 0x0804:
+                case GMCONST.ZH_CN:
                     str_exit = "离开";
                     str_show = "显示";
                     break;
                 //TW/HK
-                case 0x0404:
+                case GMCONST.ZH_TW:
                     str_exit = "離開";
                     str_show = "顯示";
                     break;
                 //KR
-                case 0x0412:
+                case GMCONST.KO_KR:
                     str_exit = "출구";
                     str_show = "보여 주다";
                     break;
-                case 0x0419:
+                case GMCONST.RU_RU:
                     str_exit = "Выход";
                     str_show = "Показать";
                     break;
-                case 0x041F:
+                case GMCONST.TR_TU:
                     str_exit = "Çıkış";
                     str_show = "Göster";
                     break;
@@ -295,11 +294,11 @@ namespace ControlCenterSpace {
         }
 
         private void show_main_page() {
-            double dpiX = 0, dpiY = 0;
-            m_screen_scale.resolution_changed(ref dpiX, ref dpiY);
+            double width = 0, height = 0;
+            m_screen_scale.resolution_changed(ref width, ref height);
 
-            Width = dpiX;
-            Height = dpiY;
+            Width = width;
+            Height = height;
 
             Show();
         }
@@ -349,17 +348,17 @@ namespace ControlCenterSpace {
                     power_high.IsEnabled = m_plan.m_choose_guid[0] != System.Guid.Empty;
 
                     switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.POWERPLAN)) {
-                        case 2:
+                        case (uint)BIOS.CC_Define.POWER_PLAN_INDEX.AUDIO:
                             power_audio_click_func();
                             //audio mode
                             m_special_func.func_performance_mode_event(2);
                             break;
-                        case 1:
+                        case (uint)BIOS.CC_Define.POWER_PLAN_INDEX.GAMING:
                             power_gaming_click_func();
                             //gaming mode
                             m_special_func.func_performance_mode_event(1);
                             break;
-                        case 0:
+                        case (uint)BIOS.CC_Define.POWER_PLAN_INDEX.H:
                             power_high_click_func();
                             //performance mode
                             m_special_func.func_performance_mode_event(0);
@@ -384,26 +383,26 @@ namespace ControlCenterSpace {
 
         private void Set_power_plan_immediately() {
             MyDebug.show("Set_power_plan_immediately++");
-            uint value2 = 0;
+            uint power_mode = 0;
             switch (m_plan.MyScheme) {
                 default:
                     break;
                 case BIOS.MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_AUDIO:
                     MyDebug.show("Set_power_plan to office mode");
-                    value2 = 2; //audio
+                    power_mode = 2; //audio
                     break;
                 case BIOS.MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_H:
                     MyDebug.show("Set_power_plan to high performance mode");
-                    value2 = 0; //high
+                    power_mode = 0; //high
                     break;
                 case BIOS.MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_GAMING:
                     MyDebug.show("Set_power_plan to high aming mode");
-                    value2 = 1; //gaming
+                    power_mode = 1; //gaming
                     break;
             }
 
             if (IsNewPowerMode) {
-                SetPowerMode(value2);
+                SetPowerMode(power_mode);
             }
             MyDebug.show("Set_power_plan_immediately--");
         }
@@ -412,24 +411,24 @@ namespace ControlCenterSpace {
 
             MyDebug.show("power_plan_changed++");
 
-            uint value2 = 0;
+            uint power_mode = 0;
             switch (m_plan.MyScheme) {
                 default:
                     break;
                 case BIOS.MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_AUDIO:
-                    value2 = 2; //audio
+                    power_mode = 2; //audio
                     break;
                 case BIOS.MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_H:
-                    value2 = 0; //high
+                    power_mode = 0; //high
                     break;
                 case BIOS.MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_GAMING:
-                    value2 = 1; //gaming
+                    power_mode = 1; //gaming
                     break;
             }
 
             if (IsNewPowerMode) {
                 if (!IsTypeCAdapterIn) {
-                    SetPowerMode(value2);
+                    SetPowerMode(power_mode);
                 }
             }
 
@@ -496,20 +495,20 @@ namespace ControlCenterSpace {
             } else if (msg == m_special_func.SERVICE_CODE)//HWND_BROADCAST2
             {
                 MyDebug.show(string.Format("HWND_BROADCAST2 {0:X4}", m_special_func.SERVICE_CODE));
-                int slider_ctrl = wParam.ToInt32();
-                MyDebug.show(string.Format("My service {0:X4}", slider_ctrl));
-                if (slider_ctrl == BIOS.MySpecialFunc.FUNC_SET_TOP) {
+                int func_code = wParam.ToInt32();
+                MyDebug.show(string.Format("My service {0:X4}", func_code));
+                if (func_code == BIOS.MySpecialFunc.FUNC_SET_TOP) {
                     MyDebug.show("FUNC_SET_TOP");
                     Visibility = System.Windows.Visibility.Visible;
                     WindowState = System.Windows.WindowState.Normal;
-                } else if (slider_ctrl == BIOS.MySpecialFunc.FUNC_CLOSE_Window) {
+                } else if (func_code == BIOS.MySpecialFunc.FUNC_CLOSE_Window) {
                     MyDebug.show("FUNC_CLOSE_WINDOW");
                     tray_exit_flag = true;
                     Close();
-                } else if (slider_ctrl == BIOS.MySpecialFunc.FUNC_BACKLIGHT0 ||
-                    slider_ctrl == BIOS.MySpecialFunc.FUNC_BACKLIGHT1 ||
-                    slider_ctrl == BIOS.MySpecialFunc.FUNC_BACKLIGHT2) {
-                    switch ((uint)slider_ctrl) {
+                } else if (func_code == BIOS.MySpecialFunc.FUNC_BACKLIGHT0 ||
+                    func_code == BIOS.MySpecialFunc.FUNC_BACKLIGHT1 ||
+                    func_code == BIOS.MySpecialFunc.FUNC_BACKLIGHT2) {
+                    switch ((uint)func_code) {
                         case BIOS.MySpecialFunc.FUNC_BACKLIGHT0:
                             MyDebug.show("FUNC_BACKLIGHT0");
                             m_slider1_ready = 0;
@@ -526,14 +525,14 @@ namespace ControlCenterSpace {
                     my_brightness.Value = m_slider1_ready;
                     SetAlphaChangeData((int)my_brightness.Value);
                     MyDebug.show("slider1 changed. 982");
-                } else if (slider_ctrl == BIOS.MySpecialFunc.FUNC_NVIDIA_MODE) {
+                } else if (func_code == BIOS.MySpecialFunc.FUNC_NVIDIA_MODE) {
                     SetHybridModeUI();
-                } else if (slider_ctrl == BIOS.MySpecialFunc.FUNC_TYPE_C_ADAPTER) {
+                } else if (func_code == BIOS.MySpecialFunc.FUNC_TYPE_C_ADAPTER) {
                     ShowCPUSwtichMessage(MessageType.Adapter_warning);
-                } else if (slider_ctrl == BIOS.MySpecialFunc.FUNC_HOTKEY_OFFICE_MODE ||
-                        slider_ctrl == BIOS.MySpecialFunc.FUNC_HOTKEY_GAMING_MODE ||
-                        slider_ctrl == BIOS.MySpecialFunc.FUNC_HOTKEY_HIGHPERFORMANCE_MODE) {
-                    switch ((uint)slider_ctrl) {
+                } else if (func_code == BIOS.MySpecialFunc.FUNC_HOTKEY_OFFICE_MODE ||
+                        func_code == BIOS.MySpecialFunc.FUNC_HOTKEY_GAMING_MODE ||
+                        func_code == BIOS.MySpecialFunc.FUNC_HOTKEY_HIGHPERFORMANCE_MODE) {
+                    switch ((uint)func_code) {
                         default:
                             power_other.IsChecked = true;
                             Perf.R1_NoiseReduction = 50.0;
@@ -586,24 +585,24 @@ namespace ControlCenterSpace {
                 m_OK_str = "OK",
                 m_warning_str = "Варинг"
             };
-            if (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE) == 0x0804) {
+            if (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE) == GMCONST.ZH_CN) {
                 W.m_IsSimpleChinese = true;
             } else {
                 W.m_IsSimpleChinese = false;
             }
             MyDebug.show(message);
             switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE)) {
-                case 0x0419:
+                case GMCONST.RU_RU:
                     W.m_warning_str = "Предупреждение";
                     W.m_OK_str = "ОК";
                     break;
-                case 0x041F:
+                case GMCONST.TR_TU:
                     W.m_warning_str = "Uyarı";
                     W.m_OK_str = "Tamam";
                     break;
                 default:
                     switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE)) {
-                        case 0x0804:
+                        case GMCONST.ZH_CN:
                             W.m_warning_str = "警告";
                             W.m_OK_str = "确定";
                             break;
@@ -630,25 +629,25 @@ namespace ControlCenterSpace {
                 m_Cancel_str = "NO",
                 m_warning_str = "Варинг"
             };
-            if (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE) == 0x0804) {
+            if (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE) == GMCONST.ZH_CN) {
                 W.m_IsSimpleChinese = true;
             } else {
                 W.m_IsSimpleChinese = false;
             }
             switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE)) {
-                case 0x0419:
+                case GMCONST.RU_RU:
                     W.m_warning_str = "Предупреждение";
                     W.m_YES_Reboot_str = "Да";
                     W.m_Cancel_str = "Нет";
                     break;
-                case 0x041F:
+                case GMCONST.TR_TU:
                     W.m_warning_str = "Uyarı";
                     W.m_YES_Reboot_str = "Evet";
                     W.m_Cancel_str = "Hayır";
                     break;
                 default:
                     switch (GMRegisty.GetRegistry(GMRegisty.REG_MAIN.SYSTEM_LANGUAGE)) {
-                        case 0x0804:
+                        case GMCONST.ZH_CN:
                             W.m_warning_str = "警告";
                             W.m_YES_Reboot_str = "确定";
                             W.m_Cancel_str = "取消";
@@ -676,8 +675,8 @@ namespace ControlCenterSpace {
 
         public void ShowCPUInformation() {
             OC.GetCPUInformation();
-            my_cpu_usage.Value = (double)OC.CPU_Usage;
-            Label_CPU_Frequency.Content = (string.Format("{0:0.00} GHz", (double)OC.CPU_Freq));
+            my_cpu_usage.Value = OC.CPU_Usage;
+            Label_CPU_Frequency.Content = (string.Format("{0:0.00} GHz", OC.CPU_Freq));
             my_cpu_temperature.Value = (CPUTemperature > 100) ? 100 : CPUTemperature;
             if (IsSupport3Fan == false) {
                 Label_CPU_Fan.Content = (string.Format("{0} {1}", CPUFanSpeed, str_RPM));
@@ -786,11 +785,11 @@ namespace ControlCenterSpace {
                         p = System.Windows.Input.Mouse.GetPosition(my_keyboard);
 
                         try {
-                            double ratio = bm.Width * 1.0 / my_keyboard.Width;
-                            double ratio2 = bm.Height * 1.0 / my_keyboard.Height;
+                            double scaleX = bm.Width * 1.0 / my_keyboard.Width;
+                            double scaleY = bm.Height * 1.0 / my_keyboard.Height;
 
-                            int point_X = (int)(p.X * ratio);
-                            int point_Y = (int)(p.Y * ratio2);
+                            int point_X = (int)(p.X * scaleX);
+                            int point_Y = (int)(p.Y * scaleY);
                             System.Drawing.Color c = bm.GetPixel(point_X, point_Y);
                             if (c.R == 255) {
                                 led1.IsChecked = true;

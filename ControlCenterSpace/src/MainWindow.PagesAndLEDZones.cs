@@ -81,7 +81,7 @@ namespace ControlCenterSpace {
                     // their Checked/Unchecked handlers, which write the zones and the registry.
                     // The IsLEDWizardCheck assignment after each IsChecked change overrides what
                     // the handler left.
-                    if ( GMRegisty.GetRegistry( (byte) GMRegisty.REG_MAIN.LED_WIZARD ) == 1 ) {
+                    if ( GMRegisty.GetRegistry( GMRegisty.REG_MAIN.LED_WIZARD ) == 1 ) {
                         LEDWizardCheck.IsChecked = true;
                         IsLEDWizardCheck = true;
                     }
@@ -90,7 +90,7 @@ namespace ControlCenterSpace {
                         IsLEDWizardCheck = false;
                     }
 
-                    if ( GMRegisty.GetRegistry( (byte) GMRegisty.REG_MAIN.SELECT_ALL ) == 1 ) {
+                    if ( GMRegisty.GetRegistry( GMRegisty.REG_MAIN.SELECT_ALL ) == 1 ) {
                         LEDSelectCheck.IsChecked = true;
                     }
                     else {
@@ -139,18 +139,18 @@ namespace ControlCenterSpace {
             if ( IsOnLEDControlPage ) {
                 IsLEDWizardCheck = true;
                 LockLEDCotrol = false;
-                TmpLEDAlpha = GMRegisty.GetRegistry( (byte) GMRegisty.REG_MAIN.BRIGHTNESS );
+                TmpLEDAlpha = GMRegisty.GetRegistry( GMRegisty.REG_MAIN.BRIGHTNESS );
                 for ( byte zone = 1; zone <= 5; zone++ ) {
                     MyDebug.show( string.Format( "(Byte)get_led_policy() = {0:X}", (byte) get_led_policy() ) );
                     DataStr = GMRegisty.GetRegistryStr( (byte) get_led_policy() );
 
-                    TmpData32 = ParsingRegStrToLEDData( DataStr, (byte) zone );
+                    TmpData32 = ParsingRegStrToLEDData( DataStr, zone );
                     MyDebug.show( string.Format( "Data32 = {0:X}", TmpData32 ) );
                     if ( zone == 1 ) {
-                        WMISetLED( 8, TmpData32, false );
+                        WMISetLED( (uint) LEDCtrl.REG_LED.LOGO, TmpData32, false );
                     }
                     else if ( zone == 2 ) {
-                        WMISetLED( 7, TmpData32, false );
+                        WMISetLED( (uint) LEDCtrl.REG_LED.TRUNK, TmpData32, false );
                     }
                     else {
                         // Only fields 3 to 5 get the stored brightness ORed in. Fields 1 and 2 are
@@ -159,7 +159,7 @@ namespace ControlCenterSpace {
                         WMISetLED( zone, TmpData32, false );
                     }
                 }
-                GMRegisty.SetRegistry( (byte) GMRegisty.REG_MAIN.LED_WIZARD, 1 );
+                GMRegisty.SetRegistry( GMRegisty.REG_MAIN.LED_WIZARD, 1 );
                 this.ResetSingleZoneLEDMode( CurrentZone );
             }
             MyDebug.show("ckb_Wizard_Checked--");
@@ -173,7 +173,7 @@ namespace ControlCenterSpace {
 
                 for ( byte zone = 1; zone <= 5; zone++ ) {
                     DataStr = GMRegisty.GetRegistryStr( (byte) get_led_policy() );
-                    TmpData32 = ParsingRegStrToLEDData( DataStr, (byte) zone );
+                    TmpData32 = ParsingRegStrToLEDData( DataStr, zone );
                     // On 32-bit values this shift pair clears the top byte, which holds the mode
                     // nibble, so 0x2AFF8000 is sent as 0x00FF8000.
                     TmpRGBdata = TmpData32 << 8;
@@ -181,31 +181,31 @@ namespace ControlCenterSpace {
 
                     MyDebug.show( string.Format( "Data32 = {0:X}", TmpData32 ) );
                     if ( zone == 1 ) {
-                        WMISetLED( 8, TmpData32, false );
+                        WMISetLED( (uint) LEDCtrl.REG_LED.LOGO, TmpData32, false );
                     }
                     else if ( zone == 2 ) {
-                        WMISetLED( 7, TmpData32, false );
+                        WMISetLED( (uint) LEDCtrl.REG_LED.TRUNK, TmpData32, false );
                     }
                     else {
                         WMISetLED( zone, TmpData32, false );
                     }
                 }
                 LockLEDCotrol = true;
-                GMRegisty.SetRegistry( (byte) GMRegisty.REG_MAIN.LED_WIZARD, 0 );
+                GMRegisty.SetRegistry( GMRegisty.REG_MAIN.LED_WIZARD, 0 );
 
                 // Keeps only the top byte of the brightness value, so 0x2A00001F is stored as
                 // 0x2A000000.
                 TmpLEDAlpha = TmpLEDAlpha >> 24;
                 TmpLEDAlpha = TmpLEDAlpha << 24;
                 MyDebug.show( string.Format( "TmpLEDAlpha = {0:X}", TmpLEDAlpha ) );
-                GMRegisty.SetRegistry( (byte) GMRegisty.REG_MAIN.BRIGHTNESS, TmpLEDAlpha );
+                GMRegisty.SetRegistry( GMRegisty.REG_MAIN.BRIGHTNESS, TmpLEDAlpha );
             }
             MyDebug.show("ckb_Wizard_Unchecked--");
         }
         private void select_all_Checked(object sender, RoutedEventArgs e) {
             if ( IsOnLEDControlPage ) {
                 IsSelectAll = true;
-                GMRegisty.SetRegistry( (byte) GMRegisty.REG_MAIN.SELECT_ALL, 1 );
+                GMRegisty.SetRegistry( GMRegisty.REG_MAIN.SELECT_ALL, 1 );
 
                 DataStr = GMRegisty.GetRegistryStr( (byte) get_led_policy() );
 
@@ -248,7 +248,7 @@ namespace ControlCenterSpace {
         private void select_all_Unchecked(object sender, RoutedEventArgs e) {
             if ( IsOnLEDControlPage ) {
                 IsSelectAll = false;
-                GMRegisty.SetRegistry( (byte) GMRegisty.REG_MAIN.SELECT_ALL, 0 );
+                GMRegisty.SetRegistry( GMRegisty.REG_MAIN.SELECT_ALL, 0 );
             }
         }
 
@@ -280,7 +280,7 @@ namespace ControlCenterSpace {
             // 2. A value that matches no case leaves the radio buttons unchanged.
             Data8 = (byte) ( TmpLEDData >> 24 );
             LEDModeValue = (byte) ( Data8 >> 4 );
-            MyDebug.show( string.Format( "LEDModeValue = {0:X}", (byte) LEDModeValue ) );
+            MyDebug.show( string.Format( "LEDModeValue = {0:X}", LEDModeValue ) );
 
             switch ( (GMRegisty.REG_LEDMODE) LEDModeValue ) {
                 case GMRegisty.REG_LEDMODE.STATIC:
@@ -357,7 +357,7 @@ namespace ControlCenterSpace {
             MyDebug.show("comboBox.SelectedIndex = " + this.get_led_policy().ToString());
             MyDebug.show("LEDModuleValue = " + LEDModuleValue.ToString());
 
-            if ( (int) this.get_led_policy() != (int) LEDModuleValue || MyIsFirstInLEDCtrlPage ) {
+            if ( this.get_led_policy() != (int) LEDModuleValue || MyIsFirstInLEDCtrlPage ) {
 
                 if ( MyIsFirstInLEDCtrlPage ) {
                     // On the first visit the combo box is set from the registry, so the comparison
@@ -391,7 +391,7 @@ namespace ControlCenterSpace {
                     this.set_LED( led2, my_data.LED2.brush );
                     this.set_LED( led3, my_data.LED3.brush );
                 }
-                GMRegisty.SetRegistry( (byte) GMRegisty.REG_MAIN.LED_POLICY, (byte) get_led_policy() );
+                GMRegisty.SetRegistry( GMRegisty.REG_MAIN.LED_POLICY, (byte) get_led_policy() );
             }
             else {
                 MyDebug.show("IsFirstInLEDCtrlPage = false");
@@ -469,7 +469,7 @@ namespace ControlCenterSpace {
         /// </summary>
         public void MonitorAlpha() {
             _WMI.data.clear();
-            _WMI.data.a0 = 0xFA00;
+            _WMI.data.a0 = MyWmiBase.command_type.GMWBC_GET;
             _WMI.data.a1 = 0x200;
 
             if ( !_WMI.ACPIPerformSMI() ) {
@@ -653,7 +653,7 @@ namespace ControlCenterSpace {
 
             SetUISetting( mymodule, DefValue );
             LED_select_all.IsChecked = false;
-            GMRegisty.SetRegistry( (byte) GMRegisty.REG_MAIN.SELECT_ALL, 0 );
+            GMRegisty.SetRegistry( GMRegisty.REG_MAIN.SELECT_ALL, 0 );
 
             MyDebug.show( "MyScenario_reload_Click--" );
         }
@@ -666,7 +666,7 @@ namespace ControlCenterSpace {
         public void SetUISetting( byte LEDModule, string LEDValue ) {
 
             GMRegisty.SetRegistryStr( LEDModule, LEDValue );
-            GMRegisty.GetRegistry( (byte) GMRegisty.REG_MAIN.LED_POLICY );
+            GMRegisty.GetRegistry( GMRegisty.REG_MAIN.LED_POLICY );
 
             MY_DATA_LED_GROUP my_data = new MY_DATA_LED_GROUP( LEDValue );
 

@@ -230,7 +230,7 @@ namespace ControlCenterSpace
 
             if (!IsOnDCMode && !IsTypeCAdapterIn)
             {
-                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, 2);
+                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, (uint)CC_Define.POWER_PLAN_INDEX.AUDIO);
             }            
 
             m_plan.MyScheme = MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_AUDIO;
@@ -243,7 +243,7 @@ namespace ControlCenterSpace
         {
             MyDebug.show("++++++ power_gaming_click_func ++++++");
 
-            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, 1);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, (uint)CC_Define.POWER_PLAN_INDEX.GAMING);
             m_plan.MyScheme = MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_GAMING;
             Set_power_plan_immediately();
 
@@ -252,7 +252,7 @@ namespace ControlCenterSpace
         private void power_high_click_func() // = high_performance
         {
             MyDebug.show("++++++ power_high_click_func ++++++");
-            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, 0);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, (uint)CC_Define.POWER_PLAN_INDEX.H);
             m_plan.MyScheme = MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_H;
             Set_power_plan_immediately();
 
@@ -370,9 +370,7 @@ namespace ControlCenterSpace
         {
             MyDebug.show("move_window++");
 
-            double mouse_locate = new double();
-
-            mouse_locate = Mouse.GetPosition(main_board2).Y;
+            double mouse_locate = Mouse.GetPosition(main_board2).Y;
 
             if (mouse_locate > 50)
                 return;
@@ -420,14 +418,14 @@ namespace ControlCenterSpace
             }
 
             // These steps run even when the close was cancelled, so hiding also stops timer2 and
-            // writes SQD = 1.
+            // writes SQD = CC_CLOSE_START.
             if (IsUserFanEnabled)
             {
                 MyDebug.show("Close window and stop the timer");
                 timer2.Stop();
             }
 
-            GMRegisty.SetRegistry((byte)GMRegisty.REG_MAIN.SQD, 1);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.SQD, (uint)GMRegisty.CC_CLOSE.CC_CLOSE_START);
             MyDebug.show("Window_Closing--");
         }
         private void Window_Closed(object sender, EventArgs e)
@@ -550,9 +548,9 @@ namespace ControlCenterSpace
             // WINKEY is stored with the same inversion, and only after the firmware call
             // succeeded.
             if (IsEnabled == true)
-                GMRegisty.SetRegistry((byte)GMRegisty.REG_MAIN.WINKEY, 0);
+                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.WINKEY, 0);
             else
-                GMRegisty.SetRegistry((byte)GMRegisty.REG_MAIN.WINKEY, 1);
+                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.WINKEY, 1);
         }
         public byte GetLEDModule()
         {
@@ -670,14 +668,13 @@ namespace ControlCenterSpace
             return 1;
         }
         /// <summary>
-        /// Packs (BYTE_Mode * WM_CLOSE + BYTE_Alpha) into the top byte above 24-bit RGB. With
-        /// WM_CLOSE at its Win32 value 0x10, mode 3, alpha 5 and RGB 0xFF8000 give 0x35FF8000. Mode
-        /// and alpha must each stay within 0–15.
+        /// Packs (BYTE_Mode * 0x10 + BYTE_Alpha) into the top byte above 24-bit RGB. Mode 3, alpha
+        /// 5 and RGB 0xFF8000 give 0x35FF8000. Mode and alpha must each stay within 0–15.
         /// </summary>
         public uint CombineLEDData(byte BYTE_Mode, byte BYTE_Alpha, uint RGBData)
         {
             DataArg3 = 0;
-            DataArg3 = BYTE_Mode * ((uint)(WM_CLOSE)) + BYTE_Alpha;
+            DataArg3 = BYTE_Mode * 0x10u + BYTE_Alpha;
             DataArg3 *= 0x1000000; //16777216; 
             DataArg3 += RGBData;
             return DataArg3;
@@ -710,22 +707,22 @@ namespace ControlCenterSpace
         private void LEDMode_1_Click(object sender, RoutedEventArgs e)
         {
             if (!m_init_okay) return;
-            EventLEDMode(1);
+            EventLEDMode((byte)GMRegisty.REG_LEDMODE.STATIC);
         }
         private void LEDMode_2_Click(object sender, RoutedEventArgs e)
         {
             if (!m_init_okay) return;
-            EventLEDMode(3);
+            EventLEDMode((byte)GMRegisty.REG_LEDMODE.BREATHING);
         }
         private void LEDMode_3_Click(object sender, RoutedEventArgs e)
         {
             if (!m_init_okay) return;
-            EventLEDMode(6);
+            EventLEDMode((byte)GMRegisty.REG_LEDMODE.COLORFUL_CYCLE);
         }
         private void LEDMode_4_Click(object sender, RoutedEventArgs e)
         {
             if (!m_init_okay) return;
-            EventLEDMode(7);
+            EventLEDMode((byte)GMRegisty.REG_LEDMODE.AMBLILIGHT);
         }
 
         /// <summary>
@@ -737,8 +734,8 @@ namespace ControlCenterSpace
             uint SltZone = LEDZone;
             switch (LEDZone)
             {
-                case 0x1: SltZone = 0x8; break;
-                case 0x2: SltZone = 0x7; break;
+                case 0x1: SltZone = (uint)LEDCtrl.REG_LED.LOGO; break;
+                case 0x2: SltZone = (uint)LEDCtrl.REG_LED.TRUNK; break;
                 default: SltZone = LEDZone; break;
             }
 
@@ -772,15 +769,14 @@ namespace ControlCenterSpace
         public void SetLEDModeChangeData(byte LEDZone, byte LEDMode, bool IsSetLEDData)
         {
             DataStr = GMRegisty.GetRegistryStr((byte)get_led_policy());
-            byte tmpLEDZone = LEDZone;
 
-            TmpData32 = ParsingRegStrToLEDData(DataStr, tmpLEDZone);
+            TmpData32 = ParsingRegStrToLEDData(DataStr, LEDZone);
 
             MyDebug.show(string.Format("SetLEDModeChangeData : 1. LED Zone = {0}, TmpData32 = {1:X}", LEDZone, TmpData32));
 
             Data32 = LEDMode * 0x10000000u;
-            TmpData32 = (uint)TmpData32 << 4;
-            TmpData32 = (uint)TmpData32 >> 4;
+            TmpData32 = TmpData32 << 4;
+            TmpData32 = TmpData32 >> 4;
             Data32 += TmpData32;
 
             MyDebug.show(string.Format("Data32 = {0:X}", Data32));
@@ -817,7 +813,7 @@ namespace ControlCenterSpace
 
                 // With select-all, mode 7 is applied to the keyboard only; logo and trunk keep
                 // their mode.
-                if (LEDMode != 0x7)
+                if (LEDMode != (byte)GMRegisty.REG_LEDMODE.AMBLILIGHT)
                 {
                     _data_led_group.LED_LOGO.led_mode = LEDMode;
                     _data_led_group.LED_TRUNK.led_mode = LEDMode;
@@ -854,8 +850,8 @@ namespace ControlCenterSpace
         {
             DataStr = GMRegisty.GetRegistryStr((byte)get_led_policy());
             AlphaData32 = ParsingRegStrToLEDData(DataStr, 0x3);
-            AlphaData32 = (uint)AlphaData32 << 4;
-            AlphaData32 = (uint)AlphaData32 >> 4;
+            AlphaData32 = AlphaData32 << 4;
+            AlphaData32 = AlphaData32 >> 4;
             _Alpha = (byte)(AlphaData32 >> 24);
 
             return _Alpha;
@@ -878,11 +874,11 @@ namespace ControlCenterSpace
 
             switch (LEDZone)
             {
-                case 0x8: set_LED(led_logo, BrushColor); break;                         // LED4 - LOGO
-                case 0x7: set_LED(led_trunk, BrushColor); break;                     // LED5 - CRGBOX
-                case 0x3: set_LED(led1, BrushColor); break;                             // LED1
-                case 0x4: set_LED(led2, BrushColor); break;                             // LED2
-                case 0x5: set_LED(led3, BrushColor); break;                             // LED3   
+                case (uint)LEDCtrl.REG_LED.LOGO: set_LED(led_logo, BrushColor); break;                         // LED4 - LOGO
+                case (uint)LEDCtrl.REG_LED.TRUNK: set_LED(led_trunk, BrushColor); break;                     // LED5 - CRGBOX
+                case (uint)LEDCtrl.REG_LED.LED1: set_LED(led1, BrushColor); break;                             // LED1
+                case (uint)LEDCtrl.REG_LED.LED2: set_LED(led2, BrushColor); break;                             // LED2
+                case (uint)LEDCtrl.REG_LED.LED3: set_LED(led3, BrushColor); break;                             // LED3   
             }
         }       
         /// <summary>

@@ -337,7 +337,7 @@ namespace ControlCenterSpace
             }
 
             MyDebug.show("ActiveService");
-            GMRegisty.SetRegistry((byte)14, 2);
+            GMRegisty.SetRegistry(GMRegisty.REG_MAIN.CONTROLCENTER_CLOSE, (uint)GMRegisty.CC_CLOSE.CC_CLOSE_QUIT);
             
             // An overclocking SDK failure must not stop loading, so every exception is caught and
             // kept for the message box.
@@ -503,17 +503,17 @@ namespace ControlCenterSpace
                 power_high.IsEnabled = false;
             }
 
-            u32DefaultValue = GMRegisty.GetRegistry((byte)10);
+            u32DefaultValue = GMRegisty.GetRegistry(GMRegisty.REG_MAIN.OEMMODE);
             // A value of 1 is used once: it is reset to 0 before the defaults are applied, so
             // later starts skip this block. The plan register and MyScheme are both set to gaming.
             if (u32DefaultValue == 1)
             {
-                GMRegisty.SetRegistry((byte)10, 0);
+                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.OEMMODE, 0);
 
-                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, 1);
+                GMRegisty.SetRegistry(GMRegisty.REG_MAIN.POWERPLAN, (uint)CC_Define.POWER_PLAN_INDEX.GAMING);
                 m_plan.MyScheme = MyPowerPlan.SCHEME_SELECT.CHOOSE_CUS_GAMING;
 
-                uint module = GMRegisty.GetRegistry((byte)8);
+                uint module = GMRegisty.GetRegistry(GMRegisty.REG_MAIN.LED_POLICY);
                 MyDebug.show(string.Format("=========== Module_value : {0} ============", module));
 
                 IsFirstInLEDCtrlPage = true;
